@@ -73,7 +73,7 @@ namespace EvnoMex
 
 
 			string connectionString;
-			connectionString = "server=db.toolbox.example;uid=root;" + "pwd=YOUR_PASSWORD;database=tut;" + "default command timeout=2;";
+			connectionString = System.Configuration.ConfigurationManager.ConnectionStrings["LatestBuild"].ConnectionString;
 
 			MySqlConnection conn = new MySqlConnection();
 			conn.ConnectionString = connectionString;

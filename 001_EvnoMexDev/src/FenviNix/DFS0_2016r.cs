@@ -219,6 +219,50 @@ namespace EvnoMex
         }
         #endregion
         #region Read
+        public void ReadHeader(bool okClose)
+        {
+            IDfsFileInfo dfsFileInfo;
+            DfsTemporalAxis timeAxis;
+            int i;
+            OkHeader = false;
+            try
+            {
+                Dfs0File = DfsFileFactory.DfsGenericOpen(Path.Combine(FilePath, FileName));
+                dfsFileInfo = Dfs0File.FileInfo;
+                timeAxis = dfsFileInfo.TimeAxis;
+                dataType = dfsFileInfo.DataType;
+                TType = timeAxis.TimeAxisType;
+                TUnit = timeAxis.TimeUnit;
+                T0 = timeAxis.StartTimeOffset;
+                dT = timeAxis.TimeStep;
+                nT = timeAxis.NumberOfTimeSteps;
+                NoDataValue = dfsFileInfo.DeleteValueFloat;
+                nI = Dfs0File.ItemInfo.Count;
+                NameI = new string[nI];
+                QuantityI = new eumQuantity[nI];
+                DataValueTypeI = new DataValueType[nI];
+                for (i = 0; i < nI; i++)
+                {
+                    NameI[i] = Dfs0File.ItemInfo[i].Name;
+                    QuantityI[i] = Dfs0File.ItemInfo[i].Quantity;
+                    DataValueTypeI[i] = Dfs0File.ItemInfo[i].ValueType;
+                }
+                T = new DateTime[nT];
+                for (i = 0; i < nT; i++)
+                {
+                    if (TType == TimeAxisType.CalendarEquidistant || TType == TimeAxisType.TimeEquidistant)
+                        T[i] = timeAxis.StartDateTime.AddSeconds(T0 + i * dT);
+                    else T[i] = timeAxis.StartDateTime.AddSeconds(Dfs0File.ReadItemTimeStep(1, i).Time);
+                }
+                OkHeader = true;
+                if (okClose) Close();
+            }
+            catch
+            {
+                Close();
+                OkHeader = false;
+            }
+        }
         public void ReadValue()
         {
             IDfsItemData itemData = Dfs0File.ReadItemTimeStep(kI + 1, kT);

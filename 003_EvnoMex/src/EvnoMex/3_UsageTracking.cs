@@ -92,7 +92,7 @@ namespace EvnoMex
             this.macAddress = macAddress0;
             this.toolName = toolName0;
             this.csvFileDir = csvFileDir0;
-            String connectionString = "server=usage-db.example;uid=YOUR_DB_USER;pwd=YOUR_DB_PASSWORD;database=tut;default command timeout=2;";
+            String connectionString = System.Configuration.ConfigurationManager.ConnectionStrings["UsageTracking"].ConnectionString;
             conn = new MySqlConnection();
             this.conn.ConnectionString = connectionString;
             if (this.OpenConnection() == true)

@@ -9,7 +9,6 @@ namespace EvnoMex
 	using DHI.Generic.MikeZero;
 	using DHI.Generic.MikeZero.DFS;
 	using DHI.Generic.MikeZero.DFS.dfs123;
-	using DHI.Generic.MikeZero.DFS.mesh;
 	using DHI.Projections;
 
 	public class DFS2_2016r
@@ -282,6 +281,65 @@ namespace EvnoMex
 			R = R + "vmax = " + this.Vmax.ToString() + System.Environment.NewLine;
 			R = R + "nNODATA = " + this.nNoData.ToString() + System.Environment.NewLine;
 			return R;
+		}
+		/// <summary>
+		/// Read the header of the file FilePath\FileName; okEdit opens it to be rewritten step by step
+		/// </summary>
+		public void ReadHeader(bool okClose, bool okEdit)
+		{
+			OkHeader = false;
+			try
+			{
+				string path = Path.Combine(FilePath, FileName);
+				Dfs2File = okEdit ? DfsFileFactory.Dfs2FileOpenEdit(path) : DfsFileFactory.Dfs2FileOpen(path);
+				IDfsFileInfo info = Dfs2File.FileInfo;
+				dataType = info.DataType;
+				DfsSpatialAxis axis = Dfs2File.SpatialAxis;
+				nX = axis.XCount;
+				X0 = (float)axis.X0;
+				dX = (float)axis.Dx;
+				nY = axis.YCount;
+				Y0 = (float)axis.Y0;
+				dY = (float)axis.Dy;
+				nT = info.TimeAxis.NumberOfTimeSteps;
+				T0 = info.TimeAxis.StartTimeOffset;
+				dT = info.TimeAxis.TimeStep;
+				T = new DateTime[nT];
+				for (int t = 0; t < nT; t++)
+					T[t] = info.TimeAxis.StartDateTime.AddSeconds(T0 + t * dT);
+				projectionType = info.Projection.Type;
+				ProjName = info.Projection.WKTString;
+				Longitude = info.Projection.Longitude;
+				Latitude = info.Projection.Latitude;
+				Orientation = info.Projection.Orientation;
+				MzCart = new Cartography(ProjName, Longitude, Latitude, Orientation);
+				MzCart.Geo2Proj(Longitude, Latitude, out Easting, out Northing);
+				NoDataValue = info.DeleteValueFloat;
+				nI = Dfs2File.ItemInfo.Count;
+				NameI = new string[nI];
+				QuantityI = new eumQuantity[nI];
+				for (int i = 0; i < nI; i++)
+				{
+					NameI[i] = Dfs2File.ItemInfo[i].Name;
+					QuantityI[i] = Dfs2File.ItemInfo[i].Quantity;
+				}
+				nIs = 0;
+				while (Dfs2File.ReadStaticItem(nIs + 1) != null) nIs++;
+				NameIs = new string[nIs];
+				QuantityIs = new eumQuantity[nIs];
+				for (int i = 0; i < nIs; i++)
+				{
+					NameIs[i] = Dfs2File.ReadStaticItem(i + 1).Name;
+					QuantityIs[i] = Dfs2File.ReadStaticItem(i + 1).Quantity;
+				}
+				OkHeader = true;
+				if (okClose) Close();
+			}
+			catch
+			{
+				Close();
+				OkHeader = false;
+			}
 		}
 		public void ReadMatrix_dynamic()
 		{

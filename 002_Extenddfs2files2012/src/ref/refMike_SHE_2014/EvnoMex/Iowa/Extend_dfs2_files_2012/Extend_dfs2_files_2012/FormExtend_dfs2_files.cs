@@ -10,10 +10,10 @@ namespace EvnoMex
     public partial class FormExtend_dfs2_files_2012 : Form
     {
         const int _nMaxFree = 50; // Free version, only the first values will be saved
-        private DFS2_2012r _dfs2FileIn;
-        private DFS2_2012r _dfs2FileOut;
-        private DFS2_2012r _dfs2FileJD; // Julian Day Average modified dfs2 File
-        private DFS2_2012r _dfs2FileOutInt; // Time interpolation
+        private DFS2_2016r _dfs2FileIn;
+        private DFS2_2016r _dfs2FileOut;
+        private DFS2_2016r _dfs2FileJD; // Julian Day Average modified dfs2 File
+        private DFS2_2016r _dfs2FileOutInt; // Time interpolation
         private FilePathList _pathList;
         private bool _okChanging;
         private bool _ok365Displayed;
@@ -26,10 +26,10 @@ namespace EvnoMex
             InitializeComponent();
             this.ActiveControl = button_FileIn;
             button_Write.Enabled = false;
-            _dfs2FileIn = new DFS2_2012r();
-            _dfs2FileOut = new DFS2_2012r();
-            _dfs2FileJD = new DFS2_2012r();
-            _dfs2FileOutInt = new DFS2_2012r();
+            _dfs2FileIn = new DFS2_2016r();
+            _dfs2FileOut = new DFS2_2016r();
+            _dfs2FileJD = new DFS2_2016r();
+            _dfs2FileOutInt = new DFS2_2016r();
             _okChanging = true;
             _ok365Displayed = false;
 
@@ -299,7 +299,7 @@ namespace EvnoMex
                 toolStripProgressBar1.Value = (jSum * 100) / totalnumberofsteps;
             }
 
-            if (!_dfs2FileJD.CreateEmptyFile("Julian Day Average from " + _dfs2FileIn.FileName,
+            if (_dfs2FileJD.CreateEmptyFile("Julian Day Average from " + _dfs2FileIn.FileName,
                                              "Extending dfs2 files", 0, false, false))
             {
                 for (i = 0; i < _dfs2FileIn.nIs; i++)
@@ -390,7 +390,7 @@ namespace EvnoMex
             int i;
             if (checkBox_RA.Checked) _dfs2FileJD.ReadHeader(false, false);
             _currentRegistration.VerifyCodeInFile(); // Re-read license file
-            if (!_dfs2FileOut.CreateEmptyFile("Output from extending " + _dfs2FileIn.FileName, "Extending dfs2 files", 0,
+            if (_dfs2FileOut.CreateEmptyFile("Output from extending " + _dfs2FileIn.FileName, "Extending dfs2 files", 0,
                                               false, false))
             {
                 n1 = (int)Math.Round(_dfs2FileOut.T[0].Subtract(_dfs2FileIn.T[0]).TotalSeconds / _dfs2FileIn.dT);
@@ -582,7 +582,7 @@ namespace EvnoMex
             mssge = "  Write interpolated values ...";
             _logfile.WriteLine(mssge);
             toolStripStatusLabel1.Text = mssge;
-            if (!_dfs2FileOutInt.CreateEmptyFile("Output from extending " + _dfs2FileIn.FileName, 
+            if (_dfs2FileOutInt.CreateEmptyFile("Output from extending " + _dfs2FileIn.FileName, 
                                                  "Extending dfs2 files", 0, false, false))
             {
                 // Write static items
