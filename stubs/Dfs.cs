@@ -362,7 +362,7 @@ namespace DHI.Generic.MikeZero.DFS
                     stepSize += 8 + 4L * items[i].SpatialAxis.ElementCount;
                 }
                 if (okWrite) bw = new BinaryWriter(fs);
-                next = okEdit ? 0 : RecordCount();
+                next = okWrite && !okEdit ? RecordCount() : 0;
                 info.TimeAxis.NumberOfTimeSteps = stepSize > 0 ? (int)((fs.Length - dataStart) / stepSize) : 0;
             }
             catch

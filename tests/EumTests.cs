@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using DHI.Generic.MikeZero;
+using EvnoMex;
+using Xunit;
+
+namespace EvnoMex.Tests
+{
+    public class EumTests
+    {
+        [Fact]
+        public void ShippedEumFileGivesQuantitiesByDescription()
+        {
+            // installed as the toolbox does: the test host is not the program, so the program's folder is not searched
+            Directory.CreateDirectory(Registration.GetGartenixToolboxPath());
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EUM.xml"), Path.Combine(Registration.GetGartenixToolboxPath(), "EUM.xml"), true);
+            EUM_2012r eum = new EUM_2012r();
+            Assert.True(eum.okRead);
+            eumQuantity q = eum.GetQuantityFromDescription("rainfall");
+            Assert.Equal("Rainfall", q.ItemDescription);
+            Assert.Equal(eumUnit.eumUmillimeter, q.Unit);
+            Assert.Equal(0.005, eumUtil.ConvertToBase(q.Unit, 5), 9);
+            eumQuantity u = eum.GetQuantityFromDescription("No such item");
+            Assert.Equal(eumQuantity.UnDefined.ItemInt, u.ItemInt);
+            Assert.Equal(eumQuantity.UnDefined.UnitInt, u.UnitInt);
+        }
+
+        [Fact]
+        public void ScoreItemsCountsMatches()
+        {
+            Assert.Equal(3, EUM_2012r.ScoreItems("Rain", "Rainfall", "mm", "rain", "RAINFALL", "MM"));
+            Assert.Equal(1, EUM_2012r.ScoreItems("Rain", "Rainfall", "mm", "Flow", "Rainfall", "m"));
+            Assert.Equal(0, EUM_2012r.ScoreItems("a", "b", "c", "d", "e", "f"));
+        }
+    }
+}
