@@ -73,9 +73,9 @@ namespace EvnoMex
             else if (x < xmin) x = xmin;
             float gray = xmax > xmin ? (float)Math0D.Interpolate(x, xmin, -1f, xmax, 1f) : 0f;
             //RGB values (jet color bar)
-            int r = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Red(gray), -1d, (double)0f, 1d, (double)255f)));
-            int g = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Green(gray), -1d, (double)0f, 1d, (double)255f)));
-            int b = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Blue(gray), -1d, (double)0f, 1d, (double)255f)));
+            int r = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Red(gray), 0d, (double)0f, 1d, (double)255f)));
+            int g = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Green(gray), 0d, (double)0f, 1d, (double)255f)));
+            int b = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Blue(gray), 0d, (double)0f, 1d, (double)255f)));
             return System.Drawing.Color.FromArgb(r, g, b);
         }
 

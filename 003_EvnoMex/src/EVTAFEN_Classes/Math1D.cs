@@ -1304,7 +1304,7 @@ namespace EvnoMex
                     if (j0 < 0) j0 += xm.Length;
                     int j1 = j0 + 1; if (j1 > xm.Length - 1) j1 -= xm.Length;
                     bool ok0 = (xm[j0] != noData); bool ok1 = (xm[j1] != noData);
-                    if (ok0 && ok1) xf[k] = xm[j0] * f0 + xm[j1] * (1 - f0);
+                    if (ok0 && ok1) xf[k] = xm[j0] * (1 - f0) + xm[j1] * f0;
                     else if (ok0) xf[k] = xm[j0];
                     else if (ok1) xf[k] = xm[j1];
                     else xf[k] = noData;

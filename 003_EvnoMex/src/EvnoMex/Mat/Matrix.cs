@@ -358,6 +358,12 @@ namespace EvnoMex
                 else
                 {
                     inv = new Matrix(n1);
+                    for (int k = 0; k < n1; k++) // column k of the inverse solves This·x = column k of the identity
+                    {
+                        double[] X;
+                        SolveSE(inv.GetCol(k), out X);
+                        for (int j = 0; j < n1; j++) inv.M[j, k] = X[j];
+                    }
                     
                     retValue = 1;
                 }
