@@ -15,10 +15,15 @@ namespace EvnoMex.Tests
     {
         static readonly DateTime Start = new DateTime(2001, 1, 1);
 
-        static FormExtend_dfs2_files_2012 Open(string path, string name)
+        /// <summary>
+        /// Writes in.dfs2 (one item, daily steps from Start) into a new folder and opens it in a new form
+        /// </summary>
+        static FormExtend_dfs2_files_2012 OpenNew(out string path, int nX, int nY, int nT, int nIs, Func<int, int, int, int, float> f)
         {
+            path = DfsTests.NewFolder();
+            DfsTests.WriteDfs2(path, "in.dfs2", nX, nY, Start, nT, 1, nIs, f);
             FormExtend_dfs2_files_2012 form = new FormExtend_dfs2_files_2012();
-            Answer(() => Click(form, "button_FileIn_Click"), Path.Combine(path, name));
+            Answer(() => Click(form, "button_FileIn_Click"), Path.Combine(path, "in.dfs2"));
             return form;
         }
 
@@ -47,9 +52,8 @@ namespace EvnoMex.Tests
         [Fact]
         public void OpenShowsThePeriodAndJoinsTheRecentPaths()
         {
-            string path = DfsTests.NewFolder();
-            DfsTests.WriteDfs2(path, "in.dfs2", 5, 4, Start, 10, 1, 1, (i, j, y, x) => j);
-            FormExtend_dfs2_files_2012 form = Open(path, "in.dfs2");
+            string path;
+            FormExtend_dfs2_files_2012 form = OpenNew(out path, 5, 4, 10, 1, (i, j, y, x) => j);
             Assert.Equal("Input dfs2 file read successfully", Status(form));
             ComboBox s = Get<ComboBox>(form, "comboBox_DateTimeS"), e = Get<ComboBox>(form, "comboBox_DateTimeE");
             Assert.Equal(10, s.Items.Count);
@@ -70,9 +74,8 @@ namespace EvnoMex.Tests
         [Fact]
         public void ExtendRepeatsTheInputPeriodAndSkipsSteps()
         {
-            string path = DfsTests.NewFolder();
-            DfsTests.WriteDfs2(path, "in.dfs2", 5, 4, Start, 10, 1, 1, (i, j, y, x) => 100 * j + 10 * y + x);
-            FormExtend_dfs2_files_2012 form = Open(path, "in.dfs2");
+            string path;
+            FormExtend_dfs2_files_2012 form = OpenNew(out path, 5, 4, 10, 1, (i, j, y, x) => 100 * j + 10 * y + x);
             SetEnd(form, 2001, 1, 25);
             Answer(() => Click(form, "button_Write_Click"));
             Assert.Equal(100 * 2 + 10 * 3 + 4, Read(path, "in_extended.dfs2", 0, 12, 3, 4)); // 13 Jan from 3 Jan
@@ -92,9 +95,8 @@ namespace EvnoMex.Tests
         [Fact]
         public void JulianDayAverageFillsTheStepsOutsideTheInput()
         {
-            string path = DfsTests.NewFolder();
-            DfsTests.WriteDfs2(path, "in.dfs2", 3, 2, Start, 400, 1, 0, (i, j, y, x) => j == 5 ? 99 : 10 * y + x);
-            FormExtend_dfs2_files_2012 form = Open(path, "in.dfs2");
+            string path;
+            FormExtend_dfs2_files_2012 form = OpenNew(out path, 3, 2, 400, 0, (i, j, y, x) => j == 5 ? 99 : 10 * y + x);
             SetEnd(form, 2002, 12, 31);
             Get<CheckBox>(form, "checkBox_RA").Checked = true;
             Answer(() => Click(form, "button_Write_Click"));
@@ -108,9 +110,8 @@ namespace EvnoMex.Tests
         [Fact]
         public void JulianDayAverageNeeds365Days()
         {
-            string path = DfsTests.NewFolder();
-            DfsTests.WriteDfs2(path, "in.dfs2", 3, 2, Start, 10, 1, 0, (i, j, y, x) => j);
-            FormExtend_dfs2_files_2012 form = Open(path, "in.dfs2");
+            string path;
+            FormExtend_dfs2_files_2012 form = OpenNew(out path, 3, 2, 10, 0, (i, j, y, x) => j);
             CheckBox ra = Get<CheckBox>(form, "checkBox_RA");
             var texts = Answer(() => ra.Checked = true);
             Assert.False(ra.Checked);
@@ -121,11 +122,10 @@ namespace EvnoMex.Tests
         [Fact]
         public void LinearInterpolationFillsShortGapsOnly()
         {
-            string path = DfsTests.NewFolder();
             float no = -1e-35f;
-            DfsTests.WriteDfs2(path, "in.dfs2", 3, 2, Start, 10, 1, 0,
+            string path;
+            FormExtend_dfs2_files_2012 form = OpenNew(out path, 3, 2, 10, 0,
                 (i, j, y, x) => (y == 0 && x == 0 && (j == 2 || j == 3)) || (y == 0 && x == 1 && j >= 2 && j <= 8) ? no : 10 * j + x);
-            FormExtend_dfs2_files_2012 form = Open(path, "in.dfs2");
             Get<CheckBox>(form, "checkBox_LI").Checked = true;
             Answer(() => Click(form, "button_Write_Click"));
             Assert.Equal(30, Read(path, "in_interpolated.dfs2", 0, 3, 0, 0), 4);
@@ -137,9 +137,8 @@ namespace EvnoMex.Tests
         [Fact]
         public void DateFieldsStayAValidPeriod()
         {
-            string path = DfsTests.NewFolder();
-            DfsTests.WriteDfs2(path, "in.dfs2", 3, 2, Start, 10, 1, 0, (i, j, y, x) => j);
-            FormExtend_dfs2_files_2012 form = Open(path, "in.dfs2");
+            string path;
+            FormExtend_dfs2_files_2012 form = OpenNew(out path, 3, 2, 10, 0, (i, j, y, x) => j);
             Get<NumericUpDown>(form, "numericUpDown_DEyyyy").Value = 2000;
             Assert.Equal(2001, Get<NumericUpDown>(form, "numericUpDown_DEyyyy").Value);
             SetEnd(form, 2001, 4, 31);
