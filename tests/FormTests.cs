@@ -93,6 +93,18 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
+        public void TrialWritesOnlyTheFirst50x50Values()
+        {
+            string path;
+            FormExtend_dfs2_files_2012 form = OpenNew(out path, 52, 2, 3, 0, (i, j, y, x) => x);
+            var texts = Answer(() => Click(form, "button_Write_Click"));
+            Assert.Contains("Only the first 50x50 values were saved.", texts);
+            Assert.Equal(49, Read(path, "in_extended.dfs2", 0, 1, 1, 49));
+            Assert.Equal(-1e-35f, Read(path, "in_extended.dfs2", 0, 1, 1, 50));
+            form.Dispose();
+        }
+
+        [Fact]
         public void JulianDayAverageFillsTheStepsOutsideTheInput()
         {
             string path;
