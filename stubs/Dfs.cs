@@ -294,26 +294,22 @@ namespace DHI.Generic.MikeZero.DFS
     {
         public static IDfsFile DfsGenericOpen(string fileName)
         {
-            return DfsFile.Open(new DfsFile(), fileName);
+            return DfsFile.Open(new DfsFile(), fileName, false);
         }
 
         public static dfs123.Dfs2File Dfs2FileOpen(string fileName)
         {
-            return DfsFile.Open(new dfs123.Dfs2File(), fileName);
+            return DfsFile.Open(new dfs123.Dfs2File(), fileName, false);
         }
 
         public static dfs123.Dfs2File Dfs2FileOpenEdit(string fileName)
         {
-            dfs123.Dfs2File f = new dfs123.Dfs2File();
-            f.Open(fileName, true, true);
-            return f;
+            return DfsFile.Open(new dfs123.Dfs2File(), fileName, true);
         }
 
         public static dfs123.Dfs3File Dfs3FileOpenEdit(string fileName)
         {
-            dfs123.Dfs3File f = new dfs123.Dfs3File();
-            f.Open(fileName, true, true);
-            return f;
+            return DfsFile.Open(new dfs123.Dfs3File(), fileName, true);
         }
     }
 
@@ -334,9 +330,12 @@ namespace DHI.Generic.MikeZero.DFS
         public IList<DfsDynamicItemInfo> ItemInfo { get { return items; } }
         public DfsSpatialAxis SpatialAxis { get; private set; }
 
-        internal static T Open<T>(T file, string fileName) where T : DfsFile
+        /// <summary>
+        /// Opened read-only, or with okEdit to be overwritten step by step from the first
+        /// </summary>
+        internal static T Open<T>(T file, string fileName, bool okEdit) where T : DfsFile
         {
-            file.Open(fileName, false, false);
+            file.Open(fileName, okEdit, okEdit);
             return file;
         }
 

@@ -329,8 +329,9 @@ namespace EvnoMex
 				QuantityIs = new eumQuantity[nIs];
 				for (int i = 0; i < nIs; i++)
 				{
-					NameIs[i] = Dfs2File.ReadStaticItem(i + 1).Name;
-					QuantityIs[i] = Dfs2File.ReadStaticItem(i + 1).Quantity;
+					DfsStaticItem staticItem = Dfs2File.ReadStaticItem(i + 1);
+					NameIs[i] = staticItem.Name;
+					QuantityIs[i] = staticItem.Quantity;
 				}
 				OkHeader = true;
 				if (okClose) Close();
