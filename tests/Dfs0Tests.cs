@@ -9,10 +9,10 @@ namespace EvnoMex.Tests
 {
     public class Dfs0Tests
     {
-        static DFS0_2016r Create(string path, string name, DateTime[] T, float[,] values)
+        static DFS0_2016r Create(string path, string name, DateTime[] T, float[,] values, double dT = 0)
         {
-            DFS0_2016r d = new DFS0_2016r { FilePath = path, FileName = name };
-            d.TType = TimeAxisType.CalendarNonEquidistant;
+            DFS0_2016r d = new DFS0_2016r { FilePath = path, FileName = name, dT = dT };
+            d.TType = dT > 0 ? TimeAxisType.CalendarEquidistant : TimeAxisType.CalendarNonEquidistant;
             d.TUnit = eumUnit.eumUsec;
             d.nT = T.Length; d.T = T;
             d.nI = values.GetLength(0);
@@ -71,6 +71,17 @@ namespace EvnoMex.Tests
             Assert.Equal(new DateTime(2015, 3, 2, 12, 0, 0), r.T[1]);
             Assert.Equal((276f - 5f) / 23f, r.Values[0, 0], 4);
             Assert.Equal(6f, r.Values[0, 1], 4);
+            r.Close();
+            // equidistant hourly input: the daily file keeps noon of consecutive days
+            T = new DateTime[72];
+            v = new float[1, 72];
+            for (int h = 0; h < 72; h++) { T[h] = new DateTime(2015, 3, 1).AddHours(h); v[0, h] = h / 24; }
+            Create(path, "hourly72.dfs0", T, v, 3600);
+            Assert.True(DFS0_2016r.CreateDailyAve(path, "hourly72.dfs0", "daily72.dfs0", false, 10, 1000));
+            r = new DFS0_2016r(path, "daily72.dfs0", false);
+            r.ReadMatrix();
+            Assert.Equal(new[] { new DateTime(2015, 3, 1, 12, 0, 0), new DateTime(2015, 3, 2, 12, 0, 0), new DateTime(2015, 3, 3, 12, 0, 0) }, r.T);
+            Assert.Equal(2f, r.Values[0, 2], 4);
             r.Close();
         }
     }

@@ -90,6 +90,10 @@ namespace EvnoMex.Tests
             Assert.Equal(0, pg.IsInternal(P(5, 1.5), Pres));
             Assert.True(pg.IsInternal(P(5, 3), Pres) < 0);
             Assert.Equal(new[] { 0.0, -1.5, 10, 1.5 }, new[] { pg.RangePoints()[0].X, pg.RangePoints()[0].Y, pg.RangePoints()[1].X, pg.RangePoints()[1].Y });
+            // L-shaped polyline: each corner where the two offset lines meet
+            pg = new PolygonL(new PolylineL(new[] { P(0, 0), P(4, 0), P(4, 4) }, Pres), 1, Pres);
+            Assert.Equal(new[] { 3.0, 1, 5, -1 }, new[] { pg.PL.P[2].X, pg.PL.P[2].Y, pg.PL.P[5].X, pg.PL.P[5].Y });
+            Assert.True(pg.IsInternal(P(4.6, -0.3), Pres) > 0);
         }
     }
 }

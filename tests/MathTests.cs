@@ -107,6 +107,14 @@ namespace EvnoMex.Tests
             Assert.Equal(10f, z[2, 1], 4);
             Assert.Equal((2f + 10f / 2) / 1.5f, z[1, 0], 4); // weights 1/d2: 1 and 1/2
             Assert.Equal(No, z[3, 3]);
+            // a skipped point before two weighted ones at equal distance from cell (1,1)
+            float[] a2 = { No, 10, 20 }, w2 = { 5, 1, 3 }, r2 = { 0, 1, 1 }, c2 = { 0, 0, 2 };
+            Assert.Equal(17.5f, Math2D.InverseSquaredDistance(a2, w2, r2, c2, 3, No, 1.5f, true, 3, 3, 0, 1, 0, 1, No)[1, 1], 4);
+            int[] KA0, KR1, KC1;
+            float[] w;
+            int nKA0;
+            Math2D.InverseSquaredDistanceFastInitialize(a2, w2, r2, c2, 3, No, 1.5f, true, 3, 3, 0, 1, 0, 1, No, out KA0, out KR1, out KC1, out w, out nKA0);
+            Assert.Equal(17.5f, Math2D.InterpolateMatrixFromWeights(a2, No, 3, 3, No, KA0, KR1, KC1, w, nKA0)[1, 1], 4);
         }
     }
 

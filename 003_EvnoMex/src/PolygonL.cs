@@ -29,7 +29,8 @@ namespace EvnoMex
                 if (0 < k && k < n)
                 {
                     PointL v0 = polyline.SE[k - 1].GetPerpendicularVector(false);
-                    v = new PointL((v.X + v0.X) / 2, (v.Y + v0.Y) / 2);
+                    double c = 1 + v.X * v0.X + v.Y * v0.Y;
+                    v = new PointL((v.X + v0.X) / c, (v.Y + v0.Y) / c);
                 }
                 pA[k] = new PointL(polyline.P[k].X + w * v.X, polyline.P[k].Y + w * v.Y);
                 pB[k] = new PointL(polyline.P[k].X - w * v.X, polyline.P[k].Y - w * v.Y);

@@ -480,7 +480,7 @@ namespace EvnoMex
             dfs0da.FileName = sFda;
             dfs0da.FilePath = sP;
             dfs0da.T0 = dfs0r.T0;
-            dfs0da.dT = dfs0r.dT;
+            dfs0da.dT = 86400;
             dfs0da.T = dfs0r.T;
             dfs0da.TType = dfs0r.TType;
             dfs0da.TUnit = dfs0r.TUnit;

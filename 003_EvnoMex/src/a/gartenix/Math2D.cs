@@ -2717,6 +2717,7 @@ namespace EvnoMex
             float searchR2 = searchR * searchR;
             float[] aa0 = new float[n0];//for the point with smallest distance or points within searchR
             float[] v2 = new float[n0];
+            float[] ww0 = new float[n0];
             for (int ki = 0; ki < nr1; ki++)
             {
                 for (int kj = 0; kj < nc1; kj++)
@@ -2734,6 +2735,7 @@ namespace EvnoMex
                             if (v0 <= searchR2)
                             {
                                 aa0[n] = a0[k];
+                                ww0[n] = w0[k];
                                 v2[n] = v0;
                                 n++;                                    
                             }
@@ -2759,7 +2761,7 @@ namespace EvnoMex
                         float wx = 0;
                         for (int i = 0; i < n; i++)
                         {
-                            float w2 = (w0[i] / (v2[i] + 1e-10f));
+                            float w2 = (ww0[i] / (v2[i] + 1e-10f));
                             zx += aa0[i] * w2;
                             wx += w2;
                         }
@@ -2777,6 +2779,7 @@ namespace EvnoMex
             double searchR2 = searchR * searchR;
             double[] aa0 = new double[n0];//for the point with smallest distance or points within searchR
             double[] v2 = new double[n0];
+            double[] ww0 = new double[n0];
             for (int ki = 0; ki < nr1; ki++)
             {
                 for (int kj = 0; kj < nc1; kj++)
@@ -2792,6 +2795,7 @@ namespace EvnoMex
                             if (v0 <= searchR2)
                             {
                                 aa0[n] = a0[k];
+                                ww0[n] = w0[k];
                                 v2[n] = v0;
                                 n++;
                             }
@@ -2817,7 +2821,7 @@ namespace EvnoMex
                         double wx = 0;
                         for (int i = 0; i < n; i++)
                         {
-                            double w2 =(w0[i] / (v2[i] + 1e-10));
+                            double w2 =(ww0[i] / (v2[i] + 1e-10));
                             zx += aa0[i] * w2;
                             wx += w2;
                         }
@@ -2880,7 +2884,7 @@ namespace EvnoMex
                         KA0[nKA0] = aa0[i];
                         KR1[nKA0] = ki;
                         KC1[nKA0] = kj;
-                        w[nKA0] = (w0[i] / (v2[i] + 1e-10f));
+                        w[nKA0] = (w0[aa0[i]] / (v2[i] + 1e-10f));
                         nKA0++;
                     }
                 }
@@ -2939,7 +2943,7 @@ namespace EvnoMex
                         KA0[nKA0] = aa0[i];
                         KR1[nKA0] = ki;
                         KC1[nKA0] = kj;
-                        w[nKA0] = (w0[i] / (v2[i] + 1e-10));
+                        w[nKA0] = (w0[aa0[i]] / (v2[i] + 1e-10));
                         nKA0++;
                     }
                 }
@@ -3031,6 +3035,7 @@ namespace EvnoMex
             double aDirections = (float)(2.9845130209103035 / nDirections);
             float[] aa0 = new float[n0];//for the point with smallest distance or points within searchR
             float[] v2 = new float[n0];
+            float[] ww0 = new float[n0];
             double[] at = new double[n0];
             for (int ki = 0; ki < nr1; ki++)
             {
@@ -3042,6 +3047,7 @@ namespace EvnoMex
                         if (a0[k] != noData0)
                         {
                             aa0[n] = a0[k];
+                            ww0[n] = w0[k];
                             float a01 = r0[k] - ki;
                             float a02 = c0[k] - kj;
                             v2[n] = a01 * a01 + a02 * a02;
@@ -3068,7 +3074,7 @@ namespace EvnoMex
                             s += at2.ToString("0") + "," + kd.ToString() + "; ";
                             if (kd >= nDirections)
                                 kd = 0;
-                            float w2 = (w0[i] / (v2[i] + 1e-10f));
+                            float w2 = (ww0[i] / (v2[i] + 1e-10f));
                             avfT[kd] += aa0[i] * w2;
                             v2T[kd] += w2;
                             if (avfN[kd] == 0 || v2[i] < v2T0[kd])
