@@ -1,5 +1,3 @@
-using System;
-
 namespace EvnoMex
 {
     /// <summary>
@@ -62,11 +60,9 @@ namespace EvnoMex
             int winding = 0;
             foreach (SegmentL se in PL.SE)
             {
-                double dx = se.P2.X - se.P1.X, dy = se.P2.Y - se.P1.Y;
-                double t = se.D12 > 0 ? ((p.X - se.P1.X) * dx + (p.Y - se.P1.Y) * dy) / (se.D12 * se.D12) : 0;
-                t = Math.Max(0, Math.Min(1, t));
-                if (p.Distance(new PointL(se.P1.X + t * dx, se.P1.Y + t * dy)) <= presXY) return 0;
-                double cross = dx * (p.Y - se.P1.Y) - dy * (p.X - se.P1.X);
+                double d;
+                if (se.IsPointOnSegment(p, presXY, out d)) return 0;
+                double cross = (se.P2.X - se.P1.X) * (p.Y - se.P1.Y) - (se.P2.Y - se.P1.Y) * (p.X - se.P1.X);
                 if (se.P1.Y <= p.Y && se.P2.Y > p.Y && cross > 0) winding++;
                 else if (se.P1.Y > p.Y && se.P2.Y <= p.Y && cross < 0) winding--;
             }
