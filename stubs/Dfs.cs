@@ -358,7 +358,7 @@ namespace DHI.Generic.MikeZero.DFS
                 for (int i = 0; i < items.Count; i++)
                 {
                     itemOffset[i] = stepSize;
-                    stepSize += 8 + 4L * items[i].SpatialAxis.ElementCount;
+                    stepSize += 8 + (items[i].SimpleType == DfsSimpleType.Double ? 8L : 4L) * items[i].SpatialAxis.ElementCount;
                 }
                 if (okWrite) bw = new BinaryWriter(fs);
                 next = okWrite && !okEdit ? RecordCount() : 0;
@@ -389,8 +389,9 @@ namespace DHI.Generic.MikeZero.DFS
             DfsDynamicItemInfo item = items[record % items.Count];
             DfsItemData d = new DfsItemData { ItemNumber = record % items.Count + 1, Axis = item.SpatialAxis };
             d.Time = br.ReadDouble();
-            float[] data = new float[item.SpatialAxis.ElementCount];
-            for (int n = 0; n < data.Length; n++) data[n] = br.ReadSingle();
+            bool okDouble = item.SimpleType == DfsSimpleType.Double;
+            Array data = okDouble ? (Array)new double[item.SpatialAxis.ElementCount] : new float[item.SpatialAxis.ElementCount];
+            for (int n = 0; n < data.Length; n++) data.SetValue(okDouble ? (object)br.ReadDouble() : br.ReadSingle(), n);
             d.Data = data;
             return d;
         }
@@ -407,10 +408,14 @@ namespace DHI.Generic.MikeZero.DFS
 
         public void WriteItemTimeStepNext(double time, Array data)
         {
+            DfsDynamicItemInfo item = items[next % items.Count];
             fs.Position = RecordPosition(next);
             bw.Write(time);
-            int nData = items[next % items.Count].SpatialAxis.ElementCount;
-            for (int n = 0; n < nData; n++) bw.Write(Convert.ToSingle(data.GetValue(n)));
+            for (int n = 0; n < item.SpatialAxis.ElementCount; n++) // data of the item's type, else an InvalidCastException
+            {
+                if (item.SimpleType == DfsSimpleType.Double) bw.Write((double)data.GetValue(n));
+                else bw.Write((float)data.GetValue(n));
+            }
             next++;
             if (next % items.Count == 0)
                 info.TimeAxis.NumberOfTimeSteps = Math.Max(info.TimeAxis.NumberOfTimeSteps, next / items.Count);

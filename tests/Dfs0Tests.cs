@@ -9,9 +9,9 @@ namespace EvnoMex.Tests
 {
     public class Dfs0Tests
     {
-        static DFS0_2016r Create(string path, string name, DateTime[] T, float[,] values, double dT = 0)
+        static DFS0_2016r Create(string path, string name, DateTime[] T, float[,] values, double dT = 0, bool okDouble = false)
         {
-            DFS0_2016r d = new DFS0_2016r { FilePath = path, FileName = name, dT = dT };
+            DFS0_2016r d = new DFS0_2016r { FilePath = path, FileName = name, dT = dT, OkDouble = okDouble };
             d.TType = dT > 0 ? TimeAxisType.CalendarEquidistant : TimeAxisType.CalendarNonEquidistant;
             d.TUnit = eumUnit.eumUsec;
             d.nT = T.Length; d.T = T;
@@ -76,10 +76,12 @@ namespace EvnoMex.Tests
             T = new DateTime[72];
             v = new float[1, 72];
             for (int h = 0; h < 72; h++) { T[h] = new DateTime(2015, 3, 1).AddHours(h); v[0, h] = h / 24; }
-            Create(path, "hourly72.dfs0", T, v, 3600);
+            Create(path, "hourly72.dfs0", T, v, 3600, true); // double values: so are the daily means
             Assert.True(DFS0_2016r.CreateDailyAve(path, "hourly72.dfs0", "daily72.dfs0", false, 10, 1000));
+            using (new FileStream(Path.Combine(path, "hourly72.dfs0"), FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { } // input closed
             r = new DFS0_2016r(path, "daily72.dfs0", false);
             r.ReadMatrix();
+            Assert.True(r.OkDouble);
             Assert.Equal(new[] { new DateTime(2015, 3, 1, 12, 0, 0), new DateTime(2015, 3, 2, 12, 0, 0), new DateTime(2015, 3, 3, 12, 0, 0) }, r.T);
             Assert.Equal(2f, r.Values[0, 2], 4);
             r.Close();

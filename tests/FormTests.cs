@@ -89,6 +89,14 @@ namespace EvnoMex.Tests
             Assert.Equal(13, r.nT);
             Assert.Equal(new DateTime(2001, 1, 3), r.T[1]);
             Assert.Equal(100 * 6, Read(path, "in_extended.dfs2", 0, 3, 0, 0));
+
+            // selected period 3-5 Jan: the steps of the file outside it repeat it too
+            Get<NumericUpDown>(form, "numericUpDown_SkipTS").Value = 0;
+            Get<RadioButton>(form, "radioButton_Sel").Checked = true;
+            Get<ComboBox>(form, "comboBox_DateTimeS").SelectedIndex = 2;
+            Get<ComboBox>(form, "comboBox_DateTimeE").SelectedIndex = 4;
+            Answer(() => Click(form, "button_Write_Click"));
+            Assert.Equal(new[] { 300f, 400f, 200f, 400f, 200f, 400f }, new[] { 0, 1, 5, 7, 8, 10 }.Select(k => Read(path, "in_extended.dfs2", 0, k, 0, 0)));
             form.Dispose();
         }
 
@@ -123,7 +131,11 @@ namespace EvnoMex.Tests
         public void JulianDayAverageNeeds365Days()
         {
             string path;
-            FormExtend_dfs2_files_2012 form = OpenNew(out path, 3, 2, 10, 0, (i, j, y, x) => j);
+            FormExtend_dfs2_files_2012 form = new FormExtend_dfs2_files_2012();
+            Get<CheckBox>(form, "checkBox_RA").Checked = true; // no input yet: the period is checked when one is read
+            Assert.True(Get<CheckBox>(form, "checkBox_RA").Checked);
+            form.Dispose();
+            form = OpenNew(out path, 3, 2, 10, 0, (i, j, y, x) => j);
             CheckBox ra = Get<CheckBox>(form, "checkBox_RA");
             var texts = Answer(() => ra.Checked = true);
             Assert.False(ra.Checked);
@@ -143,6 +155,11 @@ namespace EvnoMex.Tests
             Assert.Equal(30, Read(path, "in_interpolated.dfs2", 0, 3, 0, 0), 4);
             Assert.Equal(no, Read(path, "in_interpolated.dfs2", 0, 5, 0, 1));
             Assert.Equal(no, Read(path, "in_extended.dfs2", 0, 3, 0, 0));
+            Get<NumericUpDown>(form, "numericUpDown_SkipTS").Value = 1; // every other day: so is the interpolated file
+            Answer(() => Click(form, "button_Write_Click"));
+            DFS2_2016r r = new DFS2_2016r { FilePath = path, FileName = "in_interpolated.dfs2" };
+            r.ReadHeader(true, false);
+            Assert.Equal(new DateTime(2001, 1, 3), r.T[1]);
             form.Dispose();
         }
 

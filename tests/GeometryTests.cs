@@ -41,6 +41,7 @@ namespace EvnoMex.Tests
             Assert.Equal(0, t.GetPointPosition(P(2, 0), Pres));
             Assert.Equal(1, t.GetPointPosition(P(2, 2), Pres));
             Assert.Equal(-1, t.GetPointPosition(P(3, 3), Pres));
+            Assert.Equal(-1, t.GetPointPosition(P(6, 0), Pres)); // on the line of a side, beyond a vertex
             TriangleL t2 = new TriangleL(P(4, 0), P(4, 4), P(0, 4), Pres);
             Assert.Equal(new[] { 0, 1, -1 }, TriangleL1D.LocatePointsInTriangles(new[] { P(1, 1), P(3.5, 3.5), P(5, 5) }, new[] { t, t2 }, Pres));
         }
@@ -64,6 +65,19 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
+        public void PolylineCleaningAndIntersectionKeepTheOrder()
+        {
+            PolylineL pl = new PolylineL(new[] { P(0, 0), P(0, 0), P(4, 0), P(4, 4) }, Pres);
+            pl.Z = new double[] { 1, 2, 3, 4 };
+            pl.CleanPoints(Pres);
+            Assert.Equal(new double[] { 1, 3, 4 }, pl.Z); // the elevations of the points kept
+            PointL[] p = pl.GetIntersectionPoints(new SegmentL(P(2, -1), P(2, 1), Pres), true, Pres);
+            Assert.Equal(2, p[0].X, 9);
+            Assert.Equal(new[] { 0.0, 2, 4, 4 }, pl.P.Select(q => q.X).ToArray()); // inserted between the ends of the segment crossed
+            Assert.Equal(4, pl.Z.Length);
+        }
+
+        [Fact]
         public void GridPointsAlongAPolyline()
         {
             PolylineL pl = new PolylineL(new[] { P(0.2, 0.5), P(3.7, 0.5), P(3.7, 2.6) }, Pres);
@@ -73,6 +87,14 @@ namespace EvnoMex.Tests
             Assert.Equal(new[] { 0, 1, 2, 3, 3, 3 }, kX);
             Assert.Equal(new[] { 0, 0, 0, 0, 1, 2 }, kY);
             Assert.Equal(2.5, p[5].Y, 9);
+            // a first segment within one cell, then one into the next cell
+            pl = new PolylineL(new[] { P(0.2, 0.5), P(0.6, 0.5), P(1.4, 0.5) }, Pres);
+            p = pl.GetPointsAtGrid(P(0, 0), P(1, 1), out kX, out kY, out s);
+            Assert.Equal(new[] { 0, 1 }, kX);
+            Assert.Equal(1.5, p[1].X, 9);
+            p = pl.GetPointsAtGridSlow(P(0, 0), P(1, 1), out kX, out kY, out s);
+            Assert.Equal(new[] { 0, 1 }, kX);
+            Assert.Equal(0.5, p[0].X, 9);
         }
 
         [Fact]
@@ -94,6 +116,9 @@ namespace EvnoMex.Tests
             pg = new PolygonL(new PolylineL(new[] { P(0, 0), P(4, 0), P(4, 4) }, Pres), 1, Pres);
             Assert.Equal(new[] { 3.0, 1, 5, -1 }, new[] { pg.PL.P[2].X, pg.PL.P[2].Y, pg.PL.P[5].X, pg.PL.P[5].Y });
             Assert.True(pg.IsInternal(P(4.6, -0.3), Pres) > 0);
+            // a grid with negative steps: the same cells, numbered down from the origin
+            PointL[] pn = pl.GetPointsAtGrid(P(0, 0), P(-1, -1), 1.5, Pres, out kX, out kY, out s);
+            Assert.Equal(Enumerable.Range(0, 11).Select(x => -x).ToArray(), kX.OrderBy(k => -k).ToArray());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using EvnoMex;
 using Xunit;
 
@@ -54,6 +55,31 @@ namespace EvnoMex.Tests
             Assert.Equal(2.5, Math1D.GetMedian(new double[] { 4, 1, 3, 2 }), 9);
             Assert.Equal(Math.Sqrt(32.0 / 7.0), Math1D.GetStDev(new double[] { 2, 4, 4, 4, 5, 5, 7, 9 }), 9);
         }
+
+        [Fact]
+        public void SeriesHelpersKeepTheirValues()
+        {
+            Assert.Equal(new[] { 5f }, Math1D.DeleteRepeated(new[] { 5f }, 0.1f));
+            Assert.Equal(new[] { 0f, 0.5f, 1f }, Math1D.Linspace(0f, 1f, 3, false));
+            Assert.Equal(new double[] { 0, 10, 20 }, Math1D.ReverseCumulative(new double[] { -99, 10, 30 }, -99)); // no data counts as 0
+            Assert.Equal(new double[] { 1, 1, 3 }, Math1D.CumulativeRain(new double[] { 1, -99, 2 }, -99));
+            double r0m, c0m;
+            Math1D.Centroid(new double[] { 1, 3, -99 }, new double[] { 0, 4, 50 }, new double[] { 0, 8, 50 }, 3, -99, out r0m, out c0m);
+            Assert.Equal(new[] { 3.0, 6.0 }, new[] { r0m, c0m }); // weighted by the values
+            Math1D.Centroid(new double[] { 1, 3 }, new double[] { 0, 4 }, new double[] { 0, 8 }, new[] { 2, 1 }, 2, out r0m, out c0m);
+            Assert.Equal(new[] { 2.4, 4.8 }, new[] { r0m, c0m });
+        }
+
+        [Fact]
+        public void GridParametersFromTheFourNearestPoints()
+        {
+            double[] x = { 0, 3, 1, 7, 2, 5, 0.5, 9 }, y = { 0, 0.2, 5, 1, 3, 4, 2.2, 0.1 };
+            double x0, y0, dx, dy, a;
+            int nx, ny;
+            Math1D.GetGridParameters0(x, y, 100, out x0, out y0, out dx, out dy, out a, out nx, out ny);
+            Assert.Equal(0.1, dy, 9); // (3, 0.2) is among the four nearest points of (9, 0.1)
+            Assert.Equal(0.5, dx, 9);
+        }
     }
 
     public class Math2DTests
@@ -93,6 +119,11 @@ namespace EvnoMex.Tests
             Assert.Equal(16.5f, b[1, 1], 4);
             float[,] n = Math2D.NearestNeighbor(m, 3, 3, 0, 1, 0, 1, No, 2, 2, 0.25f, 1, 1.25f, 1, No);
             Assert.Equal(new float[,] { { 1, 2 }, { 11, 12 } }, n);
+            // half a cell past the last row, which has no data: no value, and nothing read past the source
+            float[,] m2 = { { 0, 1, 2 }, { 10, 11, 12 }, { No, No, No } };
+            Assert.Equal(No, Math2D.NearestNeighbor(m2, 3, 3, 0, 1, 0, 1, No, 2, 3, 2.5f, 1, 0, 1, No)[0, 0]);
+            float[,] m3 = { { 0, 1, 2 }, { 10, 11, 12 }, { 20, 21, 40 } };
+            Assert.Equal(21f, Math2D.Bilinear(m3, 3, 3, 0, 1, 0, 1, No, 1, new[] { 1.5f }, new[] { 1.5f }, No)[0], 4); // mean of the last two rows and columns
         }
 
         [Fact]
@@ -115,6 +146,13 @@ namespace EvnoMex.Tests
             int nKA0;
             Math2D.InverseSquaredDistanceFastInitialize(a2, w2, r2, c2, 3, No, 1.5f, true, 3, 3, 0, 1, 0, 1, No, out KA0, out KR1, out KC1, out w, out nKA0);
             Assert.Equal(17.5f, Math2D.InterpolateMatrixFromWeights(a2, No, 3, 3, No, KA0, KR1, KC1, w, nKA0)[1, 1], 4);
+            // a point without data now: asked once whether to abort, Yes aborts
+            float[] a3 = { No, No, 20 };
+            float[,] z3 = null;
+            Assert.Single(FormHelper.Answer(() => z3 = Math2D.InterpolateMatrixFromWeights(a3, No, 3, 3, No, KA0, KR1, KC1, w, nKA0), null, DialogResult.No));
+            Assert.Equal(20f, z3[1, 1], 4);
+            FormHelper.Answer(() => z3 = Math2D.InterpolateMatrixFromWeights(a3, No, 3, 3, No, KA0, KR1, KC1, w, nKA0), null, DialogResult.Yes);
+            Assert.Null(z3);
         }
     }
 
@@ -147,6 +185,8 @@ namespace EvnoMex.Tests
             Matrix singular = new Matrix(new double[,] { { 1, 2 }, { 2, 4 } });
             Matrix inv;
             Assert.Equal(-1, singular.Inverse(out inv));
+            // invertible, but a zero pivot that no row permutation avoids: not reported as inverted
+            Assert.Equal(-1, new Matrix(new double[,] { { 1, 1, 0 }, { 1, 1, 1 }, { 0, 1, 1 } }).Inverse(out inv));
         }
     }
 }

@@ -34,6 +34,11 @@ namespace EvnoMex.Tests
             PointL[] cell = TP[4];
             Assert.Equal(new[] { 1.0, 1.0, 3.0, 3.0 }, new[] { cell.Min(p => p.X), cell.Min(p => p.Y), cell.Max(p => p.X), cell.Max(p => p.Y) });
             Assert.Equal(5, cell.Length); // closed square
+            // a point given twice: the same cell for the centre
+            PointL[] G2 = G.Concat(new[] { new PointL(0, 0) }).ToArray();
+            TP = new PointL[10][];
+            PointL1D.GetThiessenPoly(G2, 0, 9, 1e-6, 1.2, ref TP);
+            Assert.Equal(new[] { 1.0, 1.0, 3.0, 3.0 }, new[] { TP[4].Min(p => p.X), TP[4].Min(p => p.Y), TP[4].Max(p => p.X), TP[4].Max(p => p.Y) });
         }
     }
 }

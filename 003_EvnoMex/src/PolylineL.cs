@@ -196,10 +196,17 @@ namespace EvnoMex
         /// </summary>
         public void CleanPoints(double presXY)
         {
+            PointL[] P0 = P;
             P = PointL1D.CleanPoints(P, presXY);
 
             if (nP > P.Length)
             {
+                int k0 = 0; // elevations of the points kept
+                for (int k = 0; k < nP; k++)
+                {
+                    if (k0 < P.Length && ReferenceEquals(P0[k], P[k0])) k0++;
+                    else Z = Math1D.Delete(Z, k0);
+                }
                 nP = P.Length;
                 EvaluateSE(presXY);
             }
@@ -226,7 +233,7 @@ namespace EvnoMex
                 {
                     if (okAddIntersectionPoints)
                     {
-                        AddPoint(pL[kInter], k, presXY);
+                        AddPoint(pL[kInter], k + 1, presXY);
                         k++;
                     }
                     kInter++;
@@ -643,7 +650,7 @@ namespace EvnoMex
             
             int x0 = (int)((minx - P0.X) / dXY.X); int y0 = (int)((miny - P0.Y) / dXY.Y);
             int x1 = (int)((maxx - P0.X) / dXY.X); int y1 = (int)((maxy - P0.Y) / dXY.Y);
-            int sx = x1 - x0; int sy = y1 - y0;
+            int sx = Math.Abs(x1 - x0); int sy = Math.Abs(y1 - y0);
             int[,] oldPoints = new int[sx + 1, sy + 1];
 
             for (int k = 0; k < SE.Length; k++) //recorremos todos los segmentos de la polilinea

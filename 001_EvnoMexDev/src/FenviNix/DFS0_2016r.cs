@@ -406,7 +406,7 @@ namespace EvnoMex
             for (i = 0; i < nI; i++)
             {
                 ItemBuilder = Builder.CreateDynamicItemBuilder();
-                ItemBuilder.Set(NameI[i], QuantityI[i], DfsSimpleType.Float);
+                ItemBuilder.Set(NameI[i], QuantityI[i], OkDouble ? DfsSimpleType.Double : DfsSimpleType.Float);
                 ItemBuilder.SetValueType(DataValueTypeI[i]);
                 ItemBuilder.SetAxis(factory.CreateAxisEqD0());
                 ItemBuilder.SetReferenceCoordinates(1, 2, 3);
@@ -475,6 +475,7 @@ namespace EvnoMex
             dfs0r = new DFS0_2016r(sP, sF, false);
             if (!dfs0r.OkHeader) return false;
             dfs0r.ReadMatrix();
+            dfs0r.Close();
             if (!dfs0r.OkValues) return false;
             dfs0da = new DFS0_2016r();
             dfs0da.FileName = sFda;

@@ -878,7 +878,7 @@ namespace EvnoMex
         }
         public static float[] DeleteRepeated(float[] x, float tol)
         {
-            float[] x2 = new float[x.Length];
+            float[] x2 = x;
             if (x2.Length > 1)
             {
                 x2 = Copy(x);
@@ -1057,7 +1057,7 @@ namespace EvnoMex
             }
             else
             {
-                dx = (xmax - xmin) / n;
+                dx = (xmax - xmin) / (n - 1);
             }
             float[] xa = new float[n];
             float x = xmin;
@@ -1368,10 +1368,10 @@ namespace EvnoMex
             /// Converte esecoamento cumutativo volumico em fluxo instantaneo
             double[] cx = new double[x.Length];
             double[] cx1 = ReplaceValue(x, noData, 0);
-            cx[0] = x[0];
+            cx[0] = cx1[0];
             for (int k = 1; k < x.Length; k++)
             {
-                cx[k] = x[k]-x[k-1];
+                cx[k] = cx1[k]-cx1[k-1];
             }
             return cx;
         }
@@ -1380,10 +1380,10 @@ namespace EvnoMex
             /// Converte chivas em valores diarios acumulando os valores de chuvapara formar hietografas diarias
             double[] cx = new double[x.Length];
             double[] cx1 = ReplaceValue(x, noData, 0);
-            cx[0] = x[0];
+            cx[0] = cx1[0];
             for (int k = 1; k < x.Length; k++)
             {
-                cx[k] = x[k]+cx[k - 1];
+                cx[k] = cx1[k]+cx[k - 1];
             }
             return cx;
         }
@@ -2177,15 +2177,17 @@ namespace EvnoMex
             /// Coordenadas (r0m, c0m) do centroide dos vi-pixels
             r0m = 0; c0m = 0;
             int ai = 0;
+            double aSum = 0;
             for (int j = 0; j < n0; j++)
             {
                 if (a0[j] != noData0)
                 {
                     r0m += r0[j] * a0[j]; c0m += c0[j] * a0[j];
                     ai++;
+                    aSum += a0[j];
                 }
             }
-            r0m /= ai; c0m /= ai;
+            r0m /= aSum; c0m /= aSum;
             return ai;
         }
         public static int Centroid(double[] a0, double[] r0, double[] c0, int[] m0, int n0, out double r0m, out double c0m)
@@ -2193,13 +2195,15 @@ namespace EvnoMex
             /// Coordenadas (r0m, c0m) do centroide dos vi-pixels
             r0m = 0; c0m = 0;
             int ai = 0;
+            double aSum = 0;
             for (int j = 0; j < n0; j++)
             {
                 double a1 = m0[j] * a0[j];
                 r0m += r0[j] * a1; c0m += c0[j] * a1;
                 ai += m0[j];
+                aSum += a1;
             }
-            r0m /= ai; c0m /= ai;
+            r0m /= aSum; c0m /= aSum;
             return ai;
         }
         public static void MatchNoData(float[] m1, float[] m2, int nM, float dv)
@@ -2435,12 +2439,13 @@ namespace EvnoMex
                         }
                         else
                         {
+                            int j3 = j; // the point carried on, so that j keeps counting
                             for (int k = 0; k < j2; k++)
                             {
                                 if (d2 < d2v[k])
                                 {
                                     int j2n = j2v[k];
-                                    j2v[k] = j; j = j2n;
+                                    j2v[k] = j3; j3 = j2n;
                                     float d2n = d2v[k];
                                     d2v[k] = d2; d2 = d2n;
                                 }
@@ -2489,12 +2494,13 @@ namespace EvnoMex
                         }
                         else
                         {
+                            int j3 = j; // the point carried on, so that j keeps counting
                             for (int k = 0; k < j2; k++)
                             {
                                 if (d2 < d2v[k])
                                 {
                                     int j2n = j2v[k];
-                                    j2v[k] = j; j = j2n;
+                                    j2v[k] = j3; j3 = j2n;
                                     double d2n = d2v[k];
                                     d2v[k] = d2; d2 = d2n;
                                 }

@@ -147,7 +147,7 @@ namespace EvnoMex
             PointL[] Pg = new PointL[num_pt - iFirst];
             kX = new int[num_pt - iFirst];
             kY = new int[num_pt - iFirst];
-            if (num_pt-iFirst>1)
+            if (num_pt-iFirst>0)
             {
                 Pg[num_pt - iFirst - 1] = P2g;
                 kX[num_pt - iFirst - 1] = kX2;
@@ -222,14 +222,17 @@ namespace EvnoMex
             PointL[] Pg = new PointL[num_pt - iFirst];
             kX = new int[num_pt - iFirst];
             kY = new int[num_pt - iFirst];
-            if ( num_pt > 1 )
+            if ( num_pt - iFirst > 0 )
             {
                 Pg[num_pt - 1 - iFirst] = P2g;
                 kX[num_pt - 1 - iFirst] = kX2;
                 kY[num_pt - 1 - iFirst] = kY2;
-                Pg[0] = P1g;
-                kX[0] = kX1;
-                kY[0] = kY1;
+                if (firstSeg)
+                {
+                    Pg[0] = P1g;
+                    kX[0] = kX1;
+                    kY[0] = kY1;
+                }
                 double Vdx = (P2.X - P1.X) / (num_pt - 1);
                 double Vdy = (P2.Y - P1.Y) / (num_pt - 1);
                 for (int i = 1 - iFirst; i < num_pt - 1 - iFirst; i++)

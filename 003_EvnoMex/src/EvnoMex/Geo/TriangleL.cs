@@ -386,7 +386,7 @@ namespace EvnoMex
                 double cP = S[k].CrossProduct(SK);
                 if (System.Math.Abs(cP) <= epsilon2)
                 {
-                    pos = k; k = S.Length;
+                    pos = k; // on the line of side k: the other sides tell if it is beyond a vertex
                 }
                 else if (triangleOrientation * cP < 0)
                 {

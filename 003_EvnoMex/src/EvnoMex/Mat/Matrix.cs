@@ -335,7 +335,7 @@ namespace EvnoMex
             return (a * d) - (b * c);
         }
         /// <summary>
-        ///  comprova si la matriu és invertible; si ho és retorna 1 i inv amb la matriu identitat de la mateixa dimensió, si no -1
+        ///  comprova si la matriu és invertible; si ho és retorna 1 i inv amb la matriu inversa, si no (o si no la pot calcular) -1
         /// </summary>
         /// <param name="inv"></param>
         /// <returns></returns>
@@ -358,14 +358,14 @@ namespace EvnoMex
                 else
                 {
                     inv = new Matrix(n1);
+                    retValue = 1;
                     for (int k = 0; k < n1; k++) // column k of the inverse solves This·x = column k of the identity
                     {
                         double[] X;
-                        SolveSE(inv.GetCol(k), out X);
+                        if (!SolveSE(inv.GetCol(k), out X)) retValue = -1; // no LU factorization, even with the row permutation
                         for (int j = 0; j < n1; j++) inv.M[j, k] = X[j];
                     }
-                    
-                    retValue = 1;
+                    if (retValue < 0) inv = null;
                 }
             }
 

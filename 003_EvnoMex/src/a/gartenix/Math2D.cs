@@ -775,21 +775,21 @@ namespace EvnoMex
                                 m[k, j] = m0[KR1[k], KC1[j]];
                             else if (Math.Abs(dR1[k]) == 0.5 || Math.Abs(dC1[j]) == 0.5)
                             {
-                                if (dR1[k] == 0.5 && k < nr1 - 1 && m0[KR1[k] + 1, KC1[j]] != noData0)
+                                if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && m0[KR1[k] + 1, KC1[j]] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j]];
-                                else if (dR1[k] == -0.5 && k > 0 && m0[KR1[k] - 1, KC1[j]] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && m0[KR1[k] - 1, KC1[j]] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j]];
-                                else if (dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k], KC1[j] + 1] != noData0)
+                                else if (dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k], KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k], KC1[j] + 1];
-                                else if (dC1[j] == -0.5 && j > 0 && m0[KR1[k], KC1[j] - 1] != noData0)
+                                else if (dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k], KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k], KC1[j] - 1];
-                                else if (dR1[k] == 0.5 && k < nr1 - 1 && dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k] + 1, KC1[j] + 1] != noData0)
+                                else if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k] + 1, KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j] + 1];
-                                else if (dR1[k] == -0.5 && k > 0 && dC1[j] == -0.5 && j > 0 && m0[KR1[k] - 1, KC1[j] - 1] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k] - 1, KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j] - 1];
-                                else if (dR1[k] == 0.5 && k < nr1 - 1 && dC1[j] == -0.5 && j > 0 && m0[KR1[k] + 1, KC1[j] - 1] != noData0)
+                                else if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k] + 1, KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j] - 1];
-                                else if (dR1[k] == -0.5 && k > 0 && dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k] - 1, KC1[j] + 1] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k] - 1, KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j] + 1];
                             }
                         }
@@ -821,21 +821,21 @@ namespace EvnoMex
                                 m[k, j] = m0[KR1[k], KC1[j]];
                             else if (Math.Abs(dR1[k]) == 0.5 || Math.Abs(dC1[j]) == 0.5)
                             {
-                                if (dR1[k] == 0.5 && k < nr1 - 1 && m0[KR1[k] + 1, KC1[j]] != noData0)
+                                if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && m0[KR1[k] + 1, KC1[j]] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j]];
-                                else if (dR1[k] == -0.5 && k > 0 && m0[KR1[k] - 1, KC1[j]] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && m0[KR1[k] - 1, KC1[j]] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j]];
-                                else if (dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k], KC1[j] + 1] != noData0)
+                                else if (dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k], KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k], KC1[j] + 1];
-                                else if (dC1[j] == -0.5 && j > 0 && m0[KR1[k], KC1[j] - 1] != noData0)
+                                else if (dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k], KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k], KC1[j] - 1];
-                                else if (dR1[k] == 0.5 && k < nr1 - 1 && dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k] + 1, KC1[j] + 1] != noData0)
+                                else if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k] + 1, KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j] + 1];
-                                else if (dR1[k] == -0.5 && k > 0 && dC1[j] == -0.5 && j > 0 && m0[KR1[k] - 1, KC1[j] - 1] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k] - 1, KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j] - 1];
-                                else if (dR1[k] == 0.5 && k < nr1 - 1 && dC1[j] == -0.5 && j > 0 && m0[KR1[k] + 1, KC1[j] - 1] != noData0)
+                                else if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k] + 1, KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j] - 1];
-                                else if (dR1[k] == -0.5 && k > 0 && dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k] - 1, KC1[j] + 1] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k] - 1, KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j] + 1];
                             }
                         }
@@ -867,21 +867,21 @@ namespace EvnoMex
                                 m[k, j] = m0[KR1[k], KC1[j]];
                             else if (Math.Abs(dR1[k]) == 0.5 || Math.Abs(dC1[j]) == 0.5)
                             {
-                                if (dR1[k] == 0.5 && k < nr1 - 1 && m0[KR1[k] + 1, KC1[j]] != noData0)
+                                if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && m0[KR1[k] + 1, KC1[j]] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j]];
-                                else if (dR1[k] == -0.5 && k > 0 && m0[KR1[k] - 1, KC1[j]] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && m0[KR1[k] - 1, KC1[j]] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j]];
-                                else if (dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k], KC1[j] + 1] != noData0)
+                                else if (dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k], KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k], KC1[j] + 1];
-                                else if (dC1[j] == -0.5 && j > 0 && m0[KR1[k], KC1[j] - 1] != noData0)
+                                else if (dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k], KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k], KC1[j] - 1];
-                                else if (dR1[k] == 0.5 && k < nr1 - 1 && dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k] + 1, KC1[j] + 1] != noData0)
+                                else if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k] + 1, KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j] + 1];
-                                else if (dR1[k] == -0.5 && k > 0 && dC1[j] == -0.5 && j > 0 && m0[KR1[k] - 1, KC1[j] - 1] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k] - 1, KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j] - 1];
-                                else if (dR1[k] == 0.5 && k < nr1 - 1 && dC1[j] == -0.5 && j > 0 && m0[KR1[k] + 1, KC1[j] - 1] != noData0)
+                                else if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k] + 1, KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j] - 1];
-                                else if (dR1[k] == -0.5 && k > 0 && dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k] - 1, KC1[j] + 1] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k] - 1, KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j] + 1];
                             }
                         }
@@ -913,21 +913,21 @@ namespace EvnoMex
                                 m[k, j] = m0[KR1[k], KC1[j]];
                             else if (Math.Abs(dR1[k]) == 0.5 || Math.Abs(dC1[j]) == 0.5)
                             {
-                                if (dR1[k] == 0.5 && k < nr1 - 1 && m0[KR1[k] + 1, KC1[j]] != noData0)
+                                if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && m0[KR1[k] + 1, KC1[j]] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j]];
-                                else if (dR1[k] == -0.5 && k > 0 && m0[KR1[k] - 1, KC1[j]] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && m0[KR1[k] - 1, KC1[j]] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j]];
-                                else if (dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k], KC1[j] + 1] != noData0)
+                                else if (dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k], KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k], KC1[j] + 1];
-                                else if (dC1[j] == -0.5 && j > 0 && m0[KR1[k], KC1[j] - 1] != noData0)
+                                else if (dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k], KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k], KC1[j] - 1];
-                                else if (dR1[k] == 0.5 && k < nr1 - 1 && dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k] + 1, KC1[j] + 1] != noData0)
+                                else if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k] + 1, KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j] + 1];
-                                else if (dR1[k] == -0.5 && k > 0 && dC1[j] == -0.5 && j > 0 && m0[KR1[k] - 1, KC1[j] - 1] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k] - 1, KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j] - 1];
-                                else if (dR1[k] == 0.5 && k < nr1 - 1 && dC1[j] == -0.5 && j > 0 && m0[KR1[k] + 1, KC1[j] - 1] != noData0)
+                                else if (dR1[k] == 0.5 && KR1[k] < nr0 - 1 && dC1[j] == -0.5 && KC1[j] > 0 && m0[KR1[k] + 1, KC1[j] - 1] != noData0)
                                     m[k, j] = m0[KR1[k] + 1, KC1[j] - 1];
-                                else if (dR1[k] == -0.5 && k > 0 && dC1[j] == 0.5 && j < nc1 - 1 && m0[KR1[k] - 1, KC1[j] + 1] != noData0)
+                                else if (dR1[k] == -0.5 && KR1[k] > 0 && dC1[j] == 0.5 && KC1[j] < nc0 - 1 && m0[KR1[k] - 1, KC1[j] + 1] != noData0)
                                     m[k, j] = m0[KR1[k] - 1, KC1[j] + 1];
                             }
                         }
@@ -2960,6 +2960,7 @@ namespace EvnoMex
             float[,] m = new float[nr1, nc1];
             float[,] wM = new float[nr1, nc1];
             bool ok = true;
+            bool okAsked = false; // asked once: the answer holds for the next NoData values
             for (int i = 0; i < nKA0; i++)
             {
                 if (a0[KA0[i]] != noData0)
@@ -2969,9 +2970,10 @@ namespace EvnoMex
                     m[r, c] += a0[KA0[i]] * w[i];
                     wM[r, c] += w[i];
                 }
-                else
+                else if (!okAsked)
                 {
-                    ok = System.Windows.Forms.MessageBox.Show("Warning: Nodata value detected at grid cell (" + KR1[i].ToString("0") + "," + KC1[i].ToString("0") + "). A slower method that checks the NoData values for each time step is recommended. Do you want to abort ?", "Warning Message", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning) == System.Windows.Forms.DialogResult.Yes;
+                    okAsked = true;
+                    ok = System.Windows.Forms.MessageBox.Show("Warning: Nodata value detected at grid cell (" + KR1[i].ToString("0") + "," + KC1[i].ToString("0") + "). A slower method that checks the NoData values for each time step is recommended. Do you want to abort ?", "Warning Message", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning) == System.Windows.Forms.DialogResult.No;
                     if (!ok)
                         i = nKA0;
                 }
@@ -2995,6 +2997,7 @@ namespace EvnoMex
             double[,] m = new double[nr1, nc1];
             double[,] wM = new double[nr1, nc1];
             bool ok = true;
+            bool okAsked = false; // asked once: the answer holds for the next NoData values
             for (int i = 0; i < nKA0; i++)
             {
                 if (a0[KA0[i]] != noData0)
@@ -3004,9 +3007,10 @@ namespace EvnoMex
                     m[r, c] += a0[KA0[i]] * w[i];
                     wM[r, c] += w[i];
                 }
-                else
+                else if (!okAsked)
                 {
-                    ok = System.Windows.Forms.MessageBox.Show("Warning: Nodata value detected at grid cell (" + KR1[i].ToString("0") + "," + KC1[i].ToString("0") + "). A slower method that checks the NoData values for each time step is recommended. Do you want to abort ?", "Warning Message", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning) == System.Windows.Forms.DialogResult.Yes;
+                    okAsked = true;
+                    ok = System.Windows.Forms.MessageBox.Show("Warning: Nodata value detected at grid cell (" + KR1[i].ToString("0") + "," + KC1[i].ToString("0") + "). A slower method that checks the NoData values for each time step is recommended. Do you want to abort ?", "Warning Message", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning) == System.Windows.Forms.DialogResult.No;
                     if (!ok)
                         i = nKA0;
                 }
@@ -3412,8 +3416,8 @@ namespace EvnoMex
                 y1[i] = C1[i] + 1;
             }
             float[] v = Math1D.Uniform(n1, noData1);
-            int[] KX = Math1D.Bound(Math1D.Floor(x1), 0, nr0 - 2);
-            int[] KY = Math1D.Bound(Math1D.Floor(y1), 0, nc0 - 2);
+            int[] KX = Math1D.Bound(Math1D.Floor(x1), 0, nr0b - 2);
+            int[] KY = Math1D.Bound(Math1D.Floor(y1), 0, nc0b - 2);
             for (int k = 0; k < n1; k++)
             {
                 if (0 <= x1[k] && x1[k] <= nr0b - 1 && 0 <= y1[k] && y1[k] <= nc0b - 1)
@@ -3528,8 +3532,8 @@ namespace EvnoMex
                 y1[i] = C1[i] + 1;
             }
             double[] v = Math1D.Uniform(n1, noData1);
-            int[] KX = Math1D.Bound(Math1D.Floor(x1), 0, nr0 - 2);
-            int[] KY = Math1D.Bound(Math1D.Floor(y1), 0, nc0 - 2);
+            int[] KX = Math1D.Bound(Math1D.Floor(x1), 0, nr0b - 2);
+            int[] KY = Math1D.Bound(Math1D.Floor(y1), 0, nc0b - 2);
             for (int k = 0; k < n1; k++)
             {
                 if (0 <= x1[k] && x1[k] <= nr0b - 1 && 0 <= y1[k] && y1[k] <= nc0b - 1)

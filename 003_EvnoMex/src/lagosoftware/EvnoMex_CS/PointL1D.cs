@@ -386,6 +386,7 @@ namespace EvnoMex
             {
                 PointL pn = new PointL(Pnt1[k0].X, Pnt1[k0].Y);
                 int k1 = 0;
+                vD = new double[nPnt]; vI = new int[nPnt]; // cut to k1 below, so made anew for each central point
                 for (int j = 0; j < Pnt1.Length; j++)
                     if (k0 != j && !pn.Equal(Pnt1[j],presXY))
                     {

@@ -384,7 +384,7 @@ namespace EvnoMex
         {
             toolStripStatusLabel1.Text = "Creating extended file ...";
             Application.DoEvents();
-            int n1, j, totalnumberofsteps;
+            int n1, j, totalnumberofsteps, nS, nE;
             bool ok;
             int numberofstepsinInputfile;
             int i;
@@ -422,16 +422,19 @@ namespace EvnoMex
                     if (!ok && !checkBox_RA.Checked) // Extend time file
                     {
                         numberofstepsinInputfile = comboBox_DateTimeE.SelectedIndex - comboBox_DateTimeS.SelectedIndex + 1;
-                        if (_dfs2FileIn.kT < 0)
+                        nS = radioButton_All.Checked ? 0 : comboBox_DateTimeS.SelectedIndex; // Steps before nS are wrapped into the period
+                        nE = radioButton_All.Checked ? _dfs2FileIn.nT : comboBox_DateTimeE.SelectedIndex + 1; // and so are steps from nE on
+                        if (_dfs2FileIn.kT < nS)
                         {
+                            _dfs2FileIn.kT -= nS;
                             while (_dfs2FileIn.kT < 0) _dfs2FileIn.kT += numberofstepsinInputfile;
                             _dfs2FileIn.kT += comboBox_DateTimeS.SelectedIndex;
                         }
                         else
                         {
-                            if (_dfs2FileIn.kT >= _dfs2FileIn.nT)
+                            if (_dfs2FileIn.kT >= nE)
                             {
-                                _dfs2FileIn.kT -= _dfs2FileIn.nT;
+                                _dfs2FileIn.kT -= nE;
                                 while (_dfs2FileIn.kT >= numberofstepsinInputfile)
                                     _dfs2FileIn.kT -= numberofstepsinInputfile;
                                 _dfs2FileIn.kT += comboBox_DateTimeS.SelectedIndex;
@@ -679,6 +682,7 @@ namespace EvnoMex
 
         private void checkBox_RA_CheckedChanged(object sender, EventArgs e)
         {
+            if (!_dfs2FileIn.OkHeader) return; // No input period yet: checked again when a file is read
             bool ok365 = (_dfs2FileIn.T[comboBox_DateTimeE.SelectedIndex].Subtract
                             (_dfs2FileIn.T[comboBox_DateTimeS.SelectedIndex]).TotalDays >= 365);
             if (checkBox_RA.Checked && !ok365)
@@ -797,7 +801,7 @@ namespace EvnoMex
             if (_dfs2FileOut.dT < 1) _dfs2FileOut.dT = 1 * 60 * 60 * 24;
 
             _dfs2FileJD.dT = _dfs2FileOut.dT; // Julian Day average file
-            _dfs2FileOutInt.dT = _dfs2FileIn.dT; // Interpolation file
+            _dfs2FileOutInt.dT = _dfs2FileOut.dT; // Interpolation file
             int nn;
 
             nn =
