@@ -409,11 +409,12 @@ namespace DHI.Generic.MikeZero.DFS
         public void WriteItemTimeStepNext(double time, Array data)
         {
             DfsDynamicItemInfo item = items[next % items.Count];
+            bool okDouble = item.SimpleType == DfsSimpleType.Double;
             fs.Position = RecordPosition(next);
             bw.Write(time);
             for (int n = 0; n < item.SpatialAxis.ElementCount; n++) // data of the item's type, else an InvalidCastException
             {
-                if (item.SimpleType == DfsSimpleType.Double) bw.Write((double)data.GetValue(n));
+                if (okDouble) bw.Write((double)data.GetValue(n));
                 else bw.Write((float)data.GetValue(n));
             }
             next++;

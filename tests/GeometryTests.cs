@@ -117,7 +117,7 @@ namespace EvnoMex.Tests
             Assert.Equal(new[] { 3.0, 1, 5, -1 }, new[] { pg.PL.P[2].X, pg.PL.P[2].Y, pg.PL.P[5].X, pg.PL.P[5].Y });
             Assert.True(pg.IsInternal(P(4.6, -0.3), Pres) > 0);
             // a grid with negative steps: the same cells, numbered down from the origin
-            PointL[] pn = pl.GetPointsAtGrid(P(0, 0), P(-1, -1), 1.5, Pres, out kX, out kY, out s);
+            pl.GetPointsAtGrid(P(0, 0), P(-1, -1), 1.5, Pres, out kX, out kY, out s);
             Assert.Equal(Enumerable.Range(0, 11).Select(x => -x).ToArray(), kX.OrderBy(k => -k).ToArray());
         }
     }
