@@ -8,7 +8,7 @@ using Xunit;
 namespace EvnoMex.Tests
 {
     /// <summary>
-    /// Needs the MariaDB database of 003_EvnoMex/tut.sql (App.config)
+    /// Needs the MariaDB database of EvnoMex/tut.sql (App.config)
     /// </summary>
     public class UsageTrackingTests
     {
