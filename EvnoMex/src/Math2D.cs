@@ -103,10 +103,8 @@ namespace EvnoMex
         {
             double[] v = new double[m0.Length];
             int k = 0;
-            double x;
-            foreach (double x1 in m0)
+            foreach (double x in m0)
             {
-                x = (double)x1;
                 v[k] = x;
                 k++;
             }
@@ -116,10 +114,8 @@ namespace EvnoMex
         {
             float[] v = new float[m0.Length];
             int k = 0;
-            float x;
-            foreach (float x1 in m0)
+            foreach (float x in m0)
             {
-                x = (float)x1;
                 if (x != NoData)
                 {
                     v[k] = x;
@@ -136,10 +132,8 @@ namespace EvnoMex
         {
             double[] v = new double[m0.Length];
             int k = 0;
-            double x;
-            foreach (double x1 in m0)
+            foreach (double x in m0)
             {
-                x = (double)x1;
                 if (x != NoData)
                 {
                     v[k] = x;
@@ -617,9 +611,8 @@ namespace EvnoMex
             xmax = float.MinValue;
             if (x != null)
             {
-                foreach (float x1x in x)
+                foreach (float x1 in x)
                 {
-                    float x1 = (float)x1x;
                     if (x1 == noData)
                         countNoData++;
                     else
@@ -638,9 +631,8 @@ namespace EvnoMex
             xmax = double.MinValue;
             if (x != null)
             {
-                foreach (double x1x in x)
+                foreach (double x1 in x)
                 {
-                    double x1 = (double)x1x;
                     if (x1 == noData)
                         countNoData++;
                     else
@@ -3036,7 +3028,7 @@ namespace EvnoMex
             if (w0 == null)
                 w0 = Math1D.Uniform(a0.Length, 1f);
             float[,] z = Math2D.Uniform(nr1, nc1, noData1);
-            double aDirections = (float)(2.9845130209103035 / nDirections);
+            double aDirections = (float)(0.95 * Math.PI / nDirections);
             float[] aa0 = new float[n0];//for the point with smallest distance or points within searchR
             float[] v2 = new float[n0];
             float[] ww0 = new float[n0];

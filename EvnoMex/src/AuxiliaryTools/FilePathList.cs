@@ -160,12 +160,12 @@ namespace EvnoMex
             this.maxWidth = 0;
 
             System.Windows.Forms.Label label = new Label();
-            string pathName;
             int widthName;
             foreach (string path in pathList)
             {
-                pathName = path;                label.Text = pathName;                widthName = label.PreferredWidth;
-                if (widthName > this.maxWidth)                this.maxWidth = widthName;
+                label.Text = path;
+                widthName = label.PreferredWidth;
+                if (widthName > this.maxWidth) this.maxWidth = widthName;
             }
 
             label.Dispose();
@@ -175,10 +175,8 @@ namespace EvnoMex
         {
             List<string> pathList0 = new List<string>();
             List<string> pathList1 = new List<string>();
-            string path;
-            foreach (string path1 in pathList)
+            foreach (string path in pathList)
             {
-                path = path1;
                 if (Directory.Exists(path))
                 {
                     pathList0.Add(path);
@@ -189,9 +187,8 @@ namespace EvnoMex
                 }
             }
 
-            foreach (string path2 in pathList1)
+            foreach (string path in pathList1)
             {
-                path = path2;
                 pathList0.Add(path);
             }
 

@@ -64,7 +64,7 @@ namespace EvnoMex
     public static string GetRemainingTime(int kT, int nT, DateTime dateTimeNow0)
     {
       double time = DateTime.Now.Subtract(dateTimeNow0).TotalSeconds;
-      time *= ((double)(nT - kT) / (double)(kT));
+      time *= (double)(nT - kT) / kT;
 
       string timeRemaining;
       if (time < 60)
@@ -262,10 +262,8 @@ namespace EvnoMex
     {
       // remove odd characters from a string for export as tsv
       string s = "";
-      char c;
-      foreach (char ci in s0)
+      foreach (char c in s0)
       {
-        c = ci;
         s += (c < ' ') || (c > '~') ? s1 : c.ToString(); // 126 for ASCII or 255 for ANSICODE
       }
       return s;
