@@ -85,7 +85,7 @@ namespace EvnoMex
 				MySqlDataReader myReader = myCommand.ExecuteReader();
 				while (myReader.Read())
 				{
-					string number = (string)myReader.GetString("Number");
+					string number = myReader.GetString("Number");
 					this.labelLatestBuild.Text += (" " + number);
 				}
 			}
@@ -104,8 +104,8 @@ namespace EvnoMex
 					string line = content[i];
 					if (line.Contains("<swid:name id=\"version_name\">"))
 					{
-						string welp = line.Substring(line.IndexOf(">") + 1);
-						this.labelUserBuild.Text += " " + welp.Substring(0, welp.IndexOf("<"));
+						string versionName = line.Substring(line.IndexOf(">") + 1);
+						this.labelUserBuild.Text += " " + versionName.Substring(0, versionName.IndexOf("<"));
 						break;
 					}
 				}

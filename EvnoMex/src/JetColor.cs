@@ -71,11 +71,11 @@ namespace EvnoMex
 
             if (x > xmax) x = xmax;
             else if (x < xmin) x = xmin;
-            float gray = xmax > xmin ? (float)Math0D.Interpolate(x, xmin, -1f, xmax, 1f) : 0f;
+            float gray = xmax > xmin ? Math0D.Interpolate(x, xmin, -1f, xmax, 1f) : 0f;
             //RGB values (jet color bar)
-            int r = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Red(gray), 0d, (double)0f, 1d, (double)255f)));
-            int g = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Green(gray), 0d, (double)0f, 1d, (double)255f)));
-            int b = Convert.ToInt32(Math.Round(Math0D.Interpolate((double)Blue(gray), 0d, (double)0f, 1d, (double)255f)));
+            int r = Convert.ToInt32(Math.Round(Math0D.Interpolate(Red(gray), 0d, 0d, 1d, 255d)));
+            int g = Convert.ToInt32(Math.Round(Math0D.Interpolate(Green(gray), 0d, 0d, 1d, 255d)));
+            int b = Convert.ToInt32(Math.Round(Math0D.Interpolate(Blue(gray), 0d, 0d, 1d, 255d)));
             return System.Drawing.Color.FromArgb(r, g, b);
         }
 

@@ -2538,9 +2538,9 @@ namespace EvnoMex
         }
         private static double GetErrorGridParameters(double[] x, double[] y, double x0, double y0, double dx, double dy, double a)
         {
-            double ar = (double)(a / 180 * Math.PI);
-            double ca = (double)Math.Cos(ar);
-            double sa = (double)Math.Sin(ar);
+            double ar = a / 180 * Math.PI;
+            double ca = Math.Cos(ar);
+            double sa = Math.Sin(ar);
             double e = 0;
             for (int j = 0; j < x.Length; j++)
             {
@@ -2548,8 +2548,8 @@ namespace EvnoMex
                 double yj = y[j] - y0;
                 double x_ = (xj * ca - yj * sa) / dx;
                 double y_ = (yj * ca + xj * sa) / dy;
-                double ex = (double)Math.Round(x_) - x_;
-                double ey = (double)Math.Round(y_) - y_;
+                double ex = Math.Round(x_) - x_;
+                double ey = Math.Round(y_) - y_;
                 e += ex * ex + ey * ey;
             }
             return Math.Sqrt(e);

@@ -93,9 +93,9 @@ namespace EvnoMex
 			int j = (int)i;
 			if ( j == mz._colorR.Length - 1 )
 				j -= 1;
-			int r = Convert.ToInt32( Math.Round( Math0D.Interpolate( (double)i, (double)j, (double)mz._colorR[j], j + 1d, (double)mz._colorR[j + 1] ) ) );
-			int g = Convert.ToInt32( Math.Round( Math0D.Interpolate( (double)i, (double)j, (double)mz._colorG[j], j + 1d, (double)mz._colorG[j + 1] ) ) );
-			int b = Convert.ToInt32( Math.Round( Math0D.Interpolate( (double)i, (double)j, (double)mz._colorB[j], j + 1d, (double)mz._colorB[j + 1] ) ) );
+			int r = Convert.ToInt32( Math.Round( Math0D.Interpolate( i, j, mz._colorR[j], j + 1d, mz._colorR[j + 1] ) ) );
+			int g = Convert.ToInt32( Math.Round( Math0D.Interpolate( i, j, mz._colorG[j], j + 1d, mz._colorG[j + 1] ) ) );
+			int b = Convert.ToInt32( Math.Round( Math0D.Interpolate( i, j, mz._colorB[j], j + 1d, mz._colorB[j + 1] ) ) );
 			return Color.FromArgb( r, g, b );
 		}
 	}

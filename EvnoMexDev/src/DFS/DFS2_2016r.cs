@@ -394,7 +394,7 @@ namespace EvnoMex
 		}
 		public void GetPreview(int nXmax, int nYmax, float zmin, float zmax, int opColor)
 		{
-			double[] SD = { (double)nYmax / (double)nY, (double)nXmax / (double)nX };
+			double[] SD = { (double)nYmax / nY, (double)nXmax / nX };
 			int d = (int)Math.Round(SD.Min());
 			float[,] z1 = Math2D.Reflection(Values, nY, nX, true, false);
 			if (d > 1)
@@ -427,8 +427,8 @@ namespace EvnoMex
 				int d = (int)Math.Round(SD.Min());
 				if (d > 1)
 				{
-					if ((long)d * (long)nX > Int32.MaxValue) d = Int32.MaxValue / nX;
-					if ((long)d * (long)nY > Int32.MaxValue) d = Int32.MaxValue / nY;
+					if ((long)d * nX > Int32.MaxValue) d = Int32.MaxValue / nX;
+					if ((long)d * nY > Int32.MaxValue) d = Int32.MaxValue / nY;
 					z1 = Math2D.ZoomIn(z1, nY, nX, d);
 				}
 				else
@@ -542,7 +542,7 @@ namespace EvnoMex
 		public bool CheckGridMatch(DFS2_2016r other)
 		{
 			string s = "";
-			bool R, cond;
+			bool R;
 			if (!ProjName.Equals(other.ProjName, StringComparison.OrdinalIgnoreCase))
 				s = s + System.Environment.NewLine + "Projection: " + ProjName + " != " + other.ProjName;
 			if (Math.Abs(Orientation - other.Orientation) > 0.1)
@@ -558,8 +558,7 @@ namespace EvnoMex
 			if (Math.Abs(dX - other.dX) > 0.1)
 				s = s + System.Environment.NewLine + "dX: " + dX.ToString() + " != " + other.dX.ToString();
 			R = s.Length == 0;
-			cond = R;
-			if (!cond)
+			if (!R)
 			{
 				s = "Grid mismatch between:" + 
 				System.Environment.NewLine + System.Environment.NewLine + 
@@ -593,7 +592,7 @@ namespace EvnoMex
 		}
 		public void Extrapolation()
 		{
-			Values = ((long)nY * (long)nX > 40000) 
+			Values = ((long)nY * nX > 40000) 
 				? Math2D.NearestNeighborFilling(Values, nY, nX, NoDataValue) 
 				: Math2D.NearestNeighborFillingS(Values, nY, nX, NoDataValue);
 			GetParam();
@@ -663,21 +662,21 @@ namespace EvnoMex
 						// [ix0n + 1 ; iy0n]
 						if (z0[iy0n,(ix0n + 1)] != original.NoDataValue)
 						{
-							float w = ((float)(iy0n + 1 - iy0)) * ((float)(ix0 - ix0n));
+							float w = (iy0n + 1 - iy0) * (ix0 - ix0n);
 							zi = zi + z0[iy0n,(ix0n + 1)] * w;
 							wt = wt + w;
 						}
 						// [ix0n ; iy0n + 1]
 						if (z0[(iy0n + 1),ix0n] != original.NoDataValue)
 						{
-							float w = ((float)(iy0 - iy0n)) * ((float)(ix0n + 1 - ix0));
+							float w = (iy0 - iy0n) * (ix0n + 1 - ix0);
 							zi = zi + z0[(iy0n + 1),ix0n] * w;
 							wt = wt + w;
 						}
 						// [ix0n + 1 ; iy0n + 1]
 						if (z0[(iy0n + 1),(ix0n + 1)] != original.NoDataValue)
 						{
-							float w = ((float)(iy0 - iy0n)) * ((float)(ix0 - ix0n));
+							float w = (iy0 - iy0n) * (ix0 - ix0n);
 							zi = zi + z0[(iy0n + 1),(ix0n + 1)] * w;
 							wt = wt + w;
 						}
@@ -729,7 +728,7 @@ namespace EvnoMex
 			{
 				if (Values[iy,ix] != NoDataValue)
 				{
-					int jc = (int)Math.Round((double)Values[iy,ix]);
+					int jc = (int)Math.Round(Values[iy,ix]);
 					bool ok = false;
 					int ja = 0;
 					while (ja < GrIt)
@@ -760,7 +759,7 @@ namespace EvnoMex
 				R[iy,ix] = -1;
 				if (Values[iy,ix] != NoDataValue)
 				{
-					int jc = (int)Math.Round((double)Values[iy,ix]);
+					int jc = (int)Math.Round(Values[iy,ix]);
 					for (int j = 0; j < nc; j++)
 					if (jc == GC[j])
 					{
