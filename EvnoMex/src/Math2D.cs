@@ -1211,13 +1211,13 @@ namespace EvnoMex
                 {
                     for (int kj = 0; kj < rr2; kj++)
                     {
-                        float d=Convert.ToSingle(Math.Pow((double)(ki - rr), 2) + Math.Pow((double)(kj - rr), 2));
+                        float d=Convert.ToSingle(Math.Pow(ki - rr, 2) + Math.Pow(kj - rr, 2));
                         okd[ki, kj] = d<=r2;
                         if (okd[ki, kj])
                             countMax++;
                     }
                 }
-                rCenter = (float)Math.Pow((double)rCenter, 2);
+                rCenter = (float)Math.Pow(rCenter, 2);
                 countAve = 0;
                 for (int i=0;i<n1;i++)
                 {
@@ -1256,8 +1256,8 @@ namespace EvnoMex
                                                 x += m0[ki, kj];
                                             else
                                             {
-                                                float dist = (ki == i && kj == j) ? rCenter : (float)Math.Pow((double)(Math.Abs(ki - i)), 2) + (float)Math.Pow((double)(Math.Abs(kj - j)), 2);
-                                                w2 = 1f / (weightType == 1 ? (float)Math.Sqrt((double)dist) : dist);
+                                                float dist = (ki == i && kj == j) ? rCenter : (float)Math.Pow(Math.Abs(ki - i), 2) + (float)Math.Pow(Math.Abs(kj - j), 2);
+                                                w2 = 1f / (weightType == 1 ? (float)Math.Sqrt(dist) : dist);
                                                 x += m0[ki, kj] * w2;
                                                 w += w2;
                                             }
@@ -1303,7 +1303,7 @@ namespace EvnoMex
                 {
                     for (int kj = 0; kj < rr2; kj++)
                     {
-                        double d = Math.Pow((double)(ki - rr), 2) + Math.Pow((double)(kj - rr), 2);
+                        double d = Math.Pow(ki - rr, 2) + Math.Pow(kj - rr, 2);
                         okd[ki, kj] = d <= r2;
                         if (okd[ki, kj])
                             countMax++;
@@ -1347,7 +1347,7 @@ namespace EvnoMex
                                                 x += m0[ki, kj];
                                             else
                                             {
-                                                double dist = (ki == i && kj == j) ? rCenter : Math.Pow((double)(Math.Abs(ki - i)), 2) + Math.Pow((double)(Math.Abs(kj - j)), 2);
+                                                double dist = (ki == i && kj == j) ? rCenter : Math.Pow(Math.Abs(ki - i), 2) + Math.Pow(Math.Abs(kj - j), 2);
                                                 w2 = 1d / (weightType == 1 ? Math.Sqrt(dist) : dist);
                                                 x += m0[ki, kj] * w2;
                                                 w += w2;
@@ -2235,7 +2235,7 @@ namespace EvnoMex
                                 {
                                     for (int k = 1; k < i; k++)
                                     {
-                                        double d2t = (double)k * (double)k1 / i;
+                                        double d2t = (double)k * k1 / i;
                                         int d2t0 = (int)d2t;
                                         if (d2t - d2t0 != 0.5)
                                         {
@@ -2257,7 +2257,7 @@ namespace EvnoMex
                                 {
                                     for (int k = 1; k < k1; k++)
                                     {
-                                        double d2t = (double)k * (double)i / k1;
+                                        double d2t = (double)k * i / k1;
                                         int d2t0 = (int)d2t;
                                         if (d2t - d2t0 != 0.5)
                                         {
@@ -2283,7 +2283,7 @@ namespace EvnoMex
                                 {
                                     for (int k = 1; k < i; k++)
                                     {
-                                        double d2t = (double)k * (double)k1 / i;
+                                        double d2t = (double)k * k1 / i;
                                         int d2t0 = (int)d2t;
                                         if (d2t - d2t0 != 0.5)
                                         {
@@ -2305,7 +2305,7 @@ namespace EvnoMex
                                 {
                                     for (int k = 1; k < k1; k++)
                                     {
-                                        double d2t = (double)k * (double)i / k1;
+                                        double d2t = (double)k * i / k1;
                                         int d2t0 = (int)d2t;
                                         if (d2t - d2t0 != 0.5)
                                         {

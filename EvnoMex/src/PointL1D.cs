@@ -58,7 +58,7 @@ namespace EvnoMex
             else
                 nP = new int[3] { nP, pX.Length, pY.Length }.Min();
             PointL[] p = new PointL[nP];
-            for (int k = 0; k < nP; k++) p[k] = new PointL((double)pX[k], (double)pY[k]);
+            for (int k = 0; k < nP; k++) p[k] = new PointL(pX[k], pY[k]);
             return p;
         } // GetPointLArray        
 
@@ -457,7 +457,7 @@ namespace EvnoMex
                 {
                     if (okDebug) sDebug = sDebug + "Excluding intersection points farter from perpendicular line " + kn.ToString("0") + " ..." + Environment.NewLine;
                     PointL pc = new PointL(Pnt1[vI[kn]].X, Pnt1[vI[kn]].Y);
-                    double dMax = (double)vD[kn] / 2;
+                    double dMax = vD[kn] / 2;
                     for (int k = 0; k < nPp1; k++)
                     {
                         if (okP[k] && kP[k, 0] != kn && kP[k, 1] != kn)
@@ -647,9 +647,9 @@ namespace EvnoMex
                 {
                     if (okQueue[n0])
                     {
-                        double d0 = pA[n0], d1 = pB[n0], d2 = pC[n0], d3 = pA1[n0];
-                        pA[n0] = (int)d2; pB[n0] = (int)d3;
-                        pC[n0] = (int)d0; pA1[n0] = (int)d1;
+                        int d0 = pA[n0], d1 = pB[n0], d2 = pC[n0], d3 = pA1[n0];
+                        pA[n0] = d2; pB[n0] = d3;
+                        pC[n0] = d0; pA1[n0] = d1;
                         TI[T0[n0]] = new int[3] { pA[n0], pB[n0], pC[n0] };
                         TI[T1[n0]] = new int[3] { pA[n0], pB[n0], pA1[n0] };
 
