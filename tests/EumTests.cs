@@ -23,6 +23,22 @@ namespace EvnoMex.Tests
             eumQuantity u = eum.GetQuantityFromDescription("No such item");
             Assert.Equal(eumQuantity.UnDefined.ItemInt, u.ItemInt);
             Assert.Equal(eumQuantity.UnDefined.UnitInt, u.UnitInt);
+
+            // a row that does not parse: the load fails and says so
+            string file = Path.Combine(Registration.GetGartenixToolboxPath(), "EUM.xml");
+            File.WriteAllText(file, "<EUM><Table Name=\"Units\"><Rows><Row Ident=\"eumUmeter\" Id=\"one\" Description=\"meter\" Abbreviation=\"m\" Expression=\"m\" /></Rows></Table></EUM>");
+            try
+            {
+                bool ok = true;
+                var texts = FormHelper.Answer(() => ok = eum.LoadEUM(), null, System.Windows.Forms.DialogResult.OK);
+                Assert.False(ok);
+                Assert.False(eum.okRead);
+                Assert.StartsWith("Unable to parse the file EUM.xml", Assert.Single(texts));
+            }
+            finally
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EUM.xml"), file, true);
+            }
         }
 
         [Fact]

@@ -74,6 +74,11 @@ namespace EvnoMex.Tests
             var texts = FormHelper.Answer(() => ok = a.CheckGridMatch(c), null, DialogResult.OK);
             Assert.False(ok);
             Assert.Contains("nX: 3 != 4", Assert.Single(texts));
+            DFS2_2016r d = Grid(0, new float[2, 3]);
+            d.dY = 200;
+            texts = FormHelper.Answer(() => ok = a.CheckGridMatch(d), null, DialogResult.OK);
+            Assert.False(ok);
+            Assert.Contains("dY: 100 != 200", Assert.Single(texts));
         }
 
         [Fact]

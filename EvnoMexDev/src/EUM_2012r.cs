@@ -143,6 +143,7 @@ namespace EvnoMex
                         }
                         catch (Exception err)
                         {
+                            okRead = false;
                             MessageBox.Show("Unable to parse the file EUM.xml" + Environment.NewLine + err.Message, "Error message", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                 

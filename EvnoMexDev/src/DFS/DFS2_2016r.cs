@@ -501,10 +501,16 @@ namespace EvnoMex
 					for (int i = 0; i < nIs; i++)
 						Builder.AddStaticItem(NameIs[i], QuantityIs[i], AZ);
 					Dfs2File = Builder.GetFile();
-					for (int k = 0; k < nI; k++)
-					for (int t = 0; t < nT; t++)
-						Dfs2File.WriteItemTimeStepNext(t * dT, AZ);
-					Dfs2File.Close();
+					try
+					{
+						for (int k = 0; k < nI; k++)
+						for (int t = 0; t < nT; t++)
+							Dfs2File.WriteItemTimeStepNext(t * dT, AZ);
+					}
+					finally
+					{
+						Dfs2File.Close();
+					}
 					Dfs2File = DfsFileFactory.Dfs2FileOpenEdit(Path.Combine(FilePath, FileName));
 				}
 				return true;
@@ -557,6 +563,8 @@ namespace EvnoMex
 				s = s + System.Environment.NewLine + "nY: " + nY.ToString() + " != " + other.nY.ToString();
 			if (Math.Abs(dX - other.dX) > 0.1)
 				s = s + System.Environment.NewLine + "dX: " + dX.ToString() + " != " + other.dX.ToString();
+			if (Math.Abs(dY - other.dY) > 0.1)
+				s = s + System.Environment.NewLine + "dY: " + dY.ToString() + " != " + other.dY.ToString();
 			R = s.Length == 0;
 			if (!R)
 			{

@@ -379,10 +379,16 @@ namespace EvnoMex
 
                     Dfs3File = Builder.GetFile();
 
-                    for (int i = 0; i < nI; i++)
-                        for (int j = 0; j < nT; j++)
-                            Dfs3File.WriteItemTimeStepNext(j * dT, data);
-                    Dfs3File.Close();
+                    try
+                    {
+                        for (int i = 0; i < nI; i++)
+                            for (int j = 0; j < nT; j++)
+                                Dfs3File.WriteItemTimeStepNext(j * dT, data);
+                    }
+                    finally
+                    {
+                        Dfs3File.Close();
+                    }
 
                     Dfs3File = DfsFileFactory.Dfs3FileOpenEdit(System.IO.Path.Combine(this.FilePath, this.FileName));
                 }
