@@ -95,6 +95,12 @@ namespace EvnoMex.Tests
             p = pl.GetPointsAtGridSlow(P(0, 0), P(1, 1), out kX, out kY, out s);
             Assert.Equal(new[] { 0, 1 }, kX);
             Assert.Equal(0.5, p[0].X, 9);
+            // before the origin: the cell that holds the point, and an even index on a grid line
+            int kx, ky;
+            PointL c = P(-0.4, -3).GetPointAtGrid(P(0, 0), P(1, 1), null, out kx, out ky);
+            Assert.Equal(new[] { -1, -4 }, new[] { kx, ky });
+            Assert.Equal(-0.5, c.X, 9);
+            Assert.Equal(-3.5, c.Y, 9);
         }
 
         [Fact]
@@ -116,9 +122,10 @@ namespace EvnoMex.Tests
             pg = new PolygonL(new PolylineL(new[] { P(0, 0), P(4, 0), P(4, 4) }, Pres), 1, Pres);
             Assert.Equal(new[] { 3.0, 1, 5, -1 }, new[] { pg.PL.P[2].X, pg.PL.P[2].Y, pg.PL.P[5].X, pg.PL.P[5].Y });
             Assert.True(pg.IsInternal(P(4.6, -0.3), Pres) > 0);
-            // a grid with negative steps: the same cells, numbered down from the origin
+            // a grid with negative steps: the same cells, numbered down from the origin, in both rows that the band crosses
             pl.GetPointsAtGrid(P(0, 0), P(-1, -1), 1.5, Pres, out kX, out kY, out s);
-            Assert.Equal(Enumerable.Range(0, 11).Select(x => -x).ToArray(), kX.OrderBy(k => -k).ToArray());
+            Assert.Equal(Enumerable.Range(0, 11).SelectMany(x => new[] { -x, -x }).ToArray(), kX.OrderBy(k => -k).ToArray());
+            Assert.Equal(new[] { 0, -1 }, kY.Distinct().OrderBy(k => -k).ToArray());
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
+using System.Configuration;
 using System.Drawing;
 using System.Windows.Forms;
 using EvnoMex;
+using MySql.Data.MySqlClient;
 using Xunit;
 using static EvnoMex.Tests.FormHelper;
 
@@ -9,6 +11,15 @@ namespace EvnoMex.Tests
 {
     public class RegistrationTests
     {
+        static long Connections()
+        {
+            using (MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["LatestBuild"].ConnectionString + "pooling=false;"))
+            {
+                conn.Open();
+                return Convert.ToInt64(new MySqlCommand("SELECT VARIABLE_VALUE FROM information_schema.GLOBAL_STATUS WHERE VARIABLE_NAME = 'CONNECTIONS'", conn).ExecuteScalar());
+            }
+        }
+
         [Fact]
         public void WithoutAVerifiedCodeTheToolIsATrial()
         {
@@ -43,6 +54,11 @@ namespace EvnoMex.Tests
             Assert.Equal("Wrong code. Trial version", verified.Text);
             Assert.Contains("not valid for MAC address", Assert.Single(texts));
             about.Dispose();
+
+            // each About box gives its database connection back: opening more of them opens no new ones
+            long connections = Connections();
+            for (int n = 0; n < 3; n++) new FormAbout(reg, "Tool to Extend dfs2 Files").Dispose();
+            Assert.True(Connections() - connections <= 2); // the two counts' own and at most one for the boxes
         }
 
         [Fact]

@@ -14,14 +14,14 @@ namespace EvnoMex.Tests
     {
         const string Tool = "UsageTrackingTest";
 
-        static long Count(string sql, string mac)
+        static long Count(string sql, string mac, string tool = Tool)
         {
             using (MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["UsageTracking"].ConnectionString))
             {
                 conn.Open();
                 MySqlCommand cmd = new MySqlCommand(sql, conn);
                 cmd.Parameters.AddWithValue("@mac", mac);
-                cmd.Parameters.AddWithValue("@tool", Tool);
+                cmd.Parameters.AddWithValue("@tool", tool);
                 return Convert.ToInt64(cmd.ExecuteScalar());
             }
         }
@@ -49,6 +49,12 @@ namespace EvnoMex.Tests
             Assert.StartsWith(mac + "," + Tool + ",", File.ReadAllText(csv));
             Assert.Equal(1, Count(Sessions, mac));
 
+            // the csv file can't be read at the next start: it is kept for a later one
+            using (new FileStream(csv, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                new UsageTracking(mac, Tool, dir);
+            Assert.True(File.Exists(csv));
+            Assert.Equal(1, Count(Sessions, mac));
+
             UsageTracking back = new UsageTracking(mac, Tool, dir);
             Assert.False(File.Exists(csv));
             Assert.Equal(2, Count(Sessions, mac));
@@ -60,6 +66,12 @@ namespace EvnoMex.Tests
             Assert.Equal(8, nExec[k]);
             Assert.Equal(1, nPCs[k]);
             Assert.Equal(1, nPCsTotal);
+
+            // a tool name with an underscore is not taken for another tool that it would match as a pattern
+            new UsageTracking(mac, "UsageTrackingXTest", dir);
+            UsageTracking underscore = new UsageTracking(mac, "UsageTracking_Test", dir);
+            Assert.True(underscore.Record());
+            Assert.Equal(1, Count(Sessions, mac, "UsageTracking_Test"));
         }
     }
 }

@@ -93,6 +93,10 @@ namespace EvnoMex
 			{
 				this.labelLatestBuild.Text += " Connection Error";
 			}
+			finally
+			{
+				conn.Close();
+			}
 
 			#region getUserBuild
 			string[] swidTags = Directory.GetFiles(Directory.GetCurrentDirectory(), "*.swidtag");

@@ -155,10 +155,10 @@ namespace EvnoMex
 		}
 		private static int GetPointAtGridA( double X, double X0, double dX0, double X1 ) {
 			double d = ( X - X0 ) / dX0;
-			int kX = (int)d;
+			int kX = (int)Math.Floor( d );
 			if ( kX == d ) {		// Naturally was kX -= 1, but check if it does not go out of X1
 				if( double.IsNaN( X1 ) || X1 == X ) {
-					if ( kX % 2 == 1 )	// Always keep k even (center of node 1.5 is at even number)
+					if ( kX % 2 != 0 )	// Always keep k even (center of node 1.5 is at even number)
 						kX -= 1;
 				} else if ( ( X1 - X ) * dX0 < 0 ) {
 					kX -= 1;

@@ -377,7 +377,7 @@ namespace EvnoMex
             {
                 if (this.OpenConnection() == true)
                 {
-                    string query = "SELECT * FROM tools WHERE name LIKE @name";
+                    string query = "SELECT * FROM tools WHERE name = @name";
                     try
                     {
                         MySqlCommand cmd = new MySqlCommand(query, this.conn);
@@ -564,8 +564,8 @@ namespace EvnoMex
                 // Write all the values to the log file
                 string line = this.macAddress + "," + this.toolName + "," + this.daysSince2015.ToString() + "," +
                     this.nExecutions.ToString();
-                Writer.WriteLine(line);
-                Writer.Close();
+                try { Writer.WriteLine(line); }
+                finally { Writer.Close(); }
                 if (this.okDebug) MessageBox.Show("Line= " + line + Environment.NewLine + "Recorded succesfully!", "Debug Message",
                 MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
@@ -594,7 +594,7 @@ namespace EvnoMex
                 List<string> listLines = new List<string>();
                 try
                 {
-                    StreamReader reader = new StreamReader(DataFile);
+                    using (StreamReader reader = new StreamReader(DataFile))
                     while (!reader.EndOfStream)
                     {
                         string line = reader.ReadLine();
@@ -613,7 +613,6 @@ namespace EvnoMex
                             }
                         }
                     }
-                    reader.Close();
                     if (this.okDebug) MessageBox.Show(this.errorMessage + listLines.Count.ToString() + " lines read succesfully from usagetmp", "Debug Info",
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
@@ -622,6 +621,7 @@ namespace EvnoMex
                     this.errorMessage = "Error: " + ex.Message;
                     if (this.okDebug) MessageBox.Show(this.errorMessage, "Error Message",
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return; //the csv file is kept for a later upload
                 }
 
                 //If there are lines in the csv file go on
@@ -666,13 +666,12 @@ namespace EvnoMex
                     {
                         try
                         {
-                            StreamWriter writer = new StreamWriter(DataFile, false);
+                            using (StreamWriter writer = new StreamWriter(DataFile, false))
                             for (int i = 0; i < listLines.Count; i++)
                             {
                                 if (!flagLines[i])
                                     writer.WriteLine(listLines[i]);
                             }
-                            writer.Close();
                             if (this.okDebug) MessageBox.Show((listLines.Count - counter).ToString() + 
                                 " lines left in csv file", "Debug Message",
                                 MessageBoxButtons.OK, MessageBoxIcon.Information);
