@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using EvnoMex;
 using Xunit;
@@ -60,6 +61,7 @@ namespace EvnoMex.Tests
         public void SeriesHelpersKeepTheirValues()
         {
             Assert.Equal(new[] { 5f }, Math1D.DeleteRepeated(new[] { 5f }, 0.1f));
+            Assert.Equal(new[] { -0.5f, 2.5f, 10f }, Math1D.DeleteRepeated(new[] { 2f, 0f, 10f, 1f }, 5f, 0.5f, 0.5f)); // a cluster of three spans to its last value
             Assert.Equal(new[] { 0f, 0.5f, 1f }, Math1D.Linspace(0f, 1f, 3, false));
             Assert.Equal(new double[] { 0, 10, 20 }, Math1D.ReverseCumulative(new double[] { -99, 10, 30 }, -99)); // no data counts as 0
             Assert.Equal(new double[] { 1, 1, 3 }, Math1D.CumulativeRain(new double[] { 1, -99, 2 }, -99));
@@ -108,6 +110,12 @@ namespace EvnoMex.Tests
             float[,] expected = { { 1, 1, 1, 9, 9, 9 }, { 1, 1, 1, 9, 9, 9 } };
             Assert.Equal(expected, Math2D.NearestNeighborFillingS(m, 2, 6, No));
             Assert.Equal(expected, Math2D.NearestNeighborFilling(m, 2, 6, No));
+            // holes between two different values take either of them
+            float[,] row = new float[1, 41];
+            for (int j = 0; j < 41; j++) row[0, j] = j % 2 == 1 ? No : j % 4 == 0 ? 1 : 2;
+            float[,] filled = Math2D.NearestNeighborFilling(row, 1, 41, No);
+            Assert.Contains(Enumerable.Range(0, 20), h => filled[0, 2 * h + 1] == row[0, 2 * h + 2]);
+            Assert.Contains(Enumerable.Range(0, 20), h => filled[0, 2 * h + 1] == row[0, 2 * h]);
         }
 
         [Fact]
@@ -124,6 +132,14 @@ namespace EvnoMex.Tests
             Assert.Equal(No, Math2D.NearestNeighbor(m2, 3, 3, 0, 1, 0, 1, No, 2, 3, 2.5f, 1, 0, 1, No)[0, 0]);
             float[,] m3 = { { 0, 1, 2 }, { 10, 11, 12 }, { 20, 21, 40 } };
             Assert.Equal(21f, Math2D.Bilinear(m3, 3, 3, 0, 1, 0, 1, No, 1, new[] { 1.5f }, new[] { 1.5f }, No)[0], 4); // mean of the last two rows and columns
+            // six sample points at the same distance from the one cell: each weighs a sixth
+            int[] ka0, kr1, kc1;
+            float[] w;
+            int nKA0;
+            Math2D.NearestNeighborFastInitialize(new float[] { 1, 2, 3, 4, 5, 6 }, new float[] { 5, -5, 0, 0, 3, 4 }, new float[] { 0, 0, 5, -5, 4, 3 }, 6, No, false, 10, false, 1, 1, 0, 1, 0, 1, No, out ka0, out kr1, out kc1, out w, out nKA0);
+            Assert.Equal(6, nKA0);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, ka0);
+            Assert.All(w, x => Assert.Equal(1f / 6, x));
         }
 
         [Fact]

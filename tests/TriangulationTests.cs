@@ -39,6 +39,9 @@ namespace EvnoMex.Tests
             TP = new PointL[10][];
             PointL1D.GetThiessenPoly(G2, 0, 9, 1e-6, 1.2, ref TP);
             Assert.Equal(new[] { 1.0, 1.0, 3.0, 3.0 }, new[] { TP[4].Min(p => p.X), TP[4].Min(p => p.Y), TP[4].Max(p => p.X), TP[4].Max(p => p.Y) });
+            // a frame with one intermediate point at the middle of each side
+            PointL[] F = PointL1D.FramePoints(new[] { new PointL(0, 0), new PointL(10, 10) }, 1, 0.5, 0.1, 1);
+            Assert.Equal(new[] { 5.0, 11, 5, -1, -1, 5, 11, 5 }, F.Skip(4).SelectMany(p => new[] { p.X, p.Y }).ToArray());
         }
     }
 }

@@ -916,7 +916,7 @@ namespace EvnoMex
                     else
                     {
                         xa.Add(x2[j] - dxminus);
-                        xa.Add(x2[j + 1] + dxplus);
+                        xa.Add(x2[k - 1] + dxplus);
                         j = k - 1;
                         if (k == x2.Length - 1) xa.Add(x2[k]);
                     }

@@ -1016,7 +1016,7 @@ namespace EvnoMex
                             if (m[i, j] == noData)
                             {
                                 if (kv == kn)
-                                    m[i, j] = v[gen.Next(0, kn - 1)];
+                                    m[i, j] = v[gen.Next(0, kn)];
                                 else
                                     k++;
                             }
@@ -1113,7 +1113,7 @@ namespace EvnoMex
                             if (m[i, j] == noData)
                             {
                                 if (kv == kn)
-                                    m[i, j] = v[gen.Next(0, kn - 1)];
+                                    m[i, j] = v[gen.Next(0, kn)];
                                 else
                                     k++;
                             }
@@ -2576,6 +2576,14 @@ namespace EvnoMex
                             aa[i] = aa0[i];
                         if (!okDiscrete)
                         {
+                            if (nKA0 + n > capacity) // more equidistant points than room left: the buffers grow
+                            {
+                                capacity = 2 * (nKA0 + n);
+                                Array.Resize(ref KA0, capacity);
+                                Array.Resize(ref KR1, capacity);
+                                Array.Resize(ref KC1, capacity);
+                                Array.Resize(ref w, capacity);
+                            }
                             float wx = 1f / n;
                             for (int i = 0; i < n; i++)
                             {
@@ -2672,6 +2680,14 @@ namespace EvnoMex
                             aa[i] = aa0[i];
                         if (!okDiscrete)
                         {
+                            if (nKA0 + n > capacity) // more equidistant points than room left: the buffers grow
+                            {
+                                capacity = 2 * (nKA0 + n);
+                                Array.Resize(ref KA0, capacity);
+                                Array.Resize(ref KR1, capacity);
+                                Array.Resize(ref KC1, capacity);
+                                Array.Resize(ref w, capacity);
+                            }
                             double wx = 1d / n;
                             for (int i = 0; i < n; i++)
                             {

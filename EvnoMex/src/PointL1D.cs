@@ -246,8 +246,8 @@ namespace EvnoMex
                 PointL[] p3 = new PointL[nPint];
                 PointL[] pGridX = new PointL[nPint]; // add some intermidiate points to frame for a better behaviour when computing Thiessen polys
                 PointL[] pGridY = new PointL[nPint];
-                double dx0 = dx / (nPint+1);
-                double dy0 = dy / (nPint+1);
+                double dx0 = (p1[1].X - p1[0].X) / (nPint+1);
+                double dy0 = (p1[1].Y - p1[0].Y) / (nPint+1);
                 for (int k = 0; k < nPint; k++)
                 {
                     double dx1 = dx0 * (k + 1);
